@@ -1,4 +1,5 @@
 using TrueAPIPrivateAdapter;
+using TrueAPIAdapter;
 
 namespace TrueAPIPrivateAdapter.TrueSync
 {
@@ -7,9 +8,9 @@ namespace TrueAPIPrivateAdapter.TrueSync
     /// </summary>
     public class TAP_TrueSync
     {
-        private TAP_Identity mIdentity;
+        private TA_Identity mIdentity;
 
-        public TAP_TrueSync(TAP_Identity identity)
+        public TAP_TrueSync(TA_Identity identity)
         {
             mIdentity = identity;
         }
