@@ -51,6 +51,8 @@ namespace TrueSuite
                 LogFile.LogLine(LogFile.LogLevel.LogLevel_Information, "Bef InitializeComponent() in MainWindow()");
                 InitializeComponent();
                 LogFile.LogLine(LogFile.LogLevel.LogLevel_Information, "Aft InitializeComponent() in MainWindow()");
+                // Icons dragged off a finger onto the window's background are taken off the finger.
+                Util.DragDrop.DragDropManager.SetDropTarget(_OverlayCanvas, new FingerDragTargetAdvisor());
 
                 // A specific culture such as "ar-SA" becomes its parent "ar". A neutral culture
                 // keeps its own name.

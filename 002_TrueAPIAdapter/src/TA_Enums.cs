@@ -21,7 +21,9 @@ namespace TrueAPIAdapter
 		TA_Card_Protected_End,
 		TA_Card_Verificaton_Bypassed,
 		TA_Card_Macro_Activated,
-		TA_Card_VIP_Prompt_Allowed
+		TA_Card_VIP_Prompt_Allowed,
+		TA_Card_Prop_URL,
+		TA_Card_Prop_Username
 	}
 
 	public enum TA_App_Property
@@ -48,7 +50,12 @@ namespace TrueAPIAdapter
 		TA_Shortcut_Prop_Hidden,
 		TA_Shortcut_Prop_Ratio,
 		TA_Shortcut_Prop_Frequency,
-		TA_Shortcut_Prop_Index
+		TA_Shortcut_Prop_Index,
+		TA_Shortcut_Prop_Title,
+		TA_Shortcut_Prop_URL,
+		TA_Shortcut_Prop_Category,
+		TA_Shortcut_Prop_Thumbnail,
+		TA_Shortcut_Prop_UniqueID
 	}
 
 	public enum TA_Identity_Property

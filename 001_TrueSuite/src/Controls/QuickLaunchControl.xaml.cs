@@ -114,6 +114,7 @@ namespace TrueSuite.Controls
 
         private void _QuickLaunchGrid_OnSelectedItemChanged(object newItem)
         {
+            _SetShowPasswordToggleVisibility();
         }
 
         #endregion Public Methods

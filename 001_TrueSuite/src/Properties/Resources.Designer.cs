@@ -917,6 +917,12 @@ namespace TrueSuite.Properties {
             }
         }
         
+        public static string txtNotAllowEnroll {
+            get {
+                return ResourceManager.GetString("txtNotAllowEnroll", resourceCulture);
+            }
+        }
+        
         public static string txtNotApplicable {
             get {
                 return ResourceManager.GetString("txtNotApplicable", resourceCulture);
@@ -1058,6 +1064,12 @@ namespace TrueSuite.Properties {
         public static string txtPleaseRemoveShortcutFromFinger {
             get {
                 return ResourceManager.GetString("txtPleaseRemoveShortcutFromFinger", resourceCulture);
+            }
+        }
+        
+        public static string txtPlusApplicationToolTip {
+            get {
+                return ResourceManager.GetString("txtPlusApplicationToolTip", resourceCulture);
             }
         }
         

@@ -50,6 +50,7 @@ namespace TrueSuite.Controls.QuickLaunch
             InitializeComponent();
             _MainWindow = Application.Current.MainWindow as MainWindow;
             _MainWindow.OnQuickLaunchListLoaded += new MainWindow.QuickLaunchListLoaded(_MainWindow_OnQuickLaunchListLoaded);
+            _MainWindow.StateChanged += _MainWindow_StateChanged;
             this.SizeChanged += new SizeChangedEventHandler(QuickLaunchDock_SizeChanged);
             App.OnStyleChanged += new App.StyleChangedDelegate(App_OnStyleChanged);
         }

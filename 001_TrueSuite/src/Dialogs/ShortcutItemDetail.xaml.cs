@@ -1,0 +1,66 @@
+using System;
+using System.Windows;
+using TrueSuite.Data;
+
+namespace TrueSuite.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for ShortcutItemDetail.xaml. Edits the ShortcutItem set as DataContext;
+    /// nothing changes unless OK is pressed.
+    /// </summary>
+    public partial class ShortcutItemDetail : DialogBase
+    {
+        // The values shown on opening, to tell whether the login was changed.
+        private string _username;
+        private string _password;
+
+        public ShortcutItemDetail()
+        {
+            InitializeComponent();
+        }
+
+        private void ShortcutItemDetail_Loaded(object sender, RoutedEventArgs e)
+        {
+            ShortcutItem item = (ShortcutItem)DataContext;
+            _TitleBox.Text = item.Title;
+            _UriBox.Text = item.UriString;
+            _UsernameBox.Text = item.DefaultUsername;
+            _PasswordBox.Password = item.RealDefaultPassword;
+            _username = _UsernameBox.Text;
+            _password = _PasswordBox.Password;
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            ShortcutItem item = (ShortcutItem)DataContext;
+            string title = _TitleBox.Text.Trim();
+            string address = _UriBox.Text.Trim();
+
+            Uri uri;
+            if (title.Length == 0)
+            {
+                _ErrorText.Text = "Please type a name for the website.";
+                _TitleBox.Focus();
+                return;
+            }
+            if (!Uri.TryCreate(address, UriKind.Absolute, out uri))
+            {
+                _ErrorText.Text = "Please type a valid web address.";
+                _UriBox.Focus();
+                return;
+            }
+
+            item.Title = title;
+            if (address != item.UriString)
+            {
+                item.Uri = uri;
+            }
+            if (_UsernameBox.Text != _username || _PasswordBox.Password != _password)
+            {
+                item.CreateOrUpdateIdentity(_UsernameBox.Text, _PasswordBox.Password);
+            }
+
+            DialogResult = true;
+        }
+    }
+}
