@@ -82,6 +82,11 @@ namespace TrueAPIAdapter
 			value.m_TA_PropName = prop.ToString();
 			return value;
 		}
+
+		[DllImport(TA_Native.Library, EntryPoint = "TA_Macro_SetProperty")]
+		private static extern Int16 Native_TA_Macro_SetProperty(UInt32 macro, TA_Macro_Property prop, byte[] data, UInt32 size);
+
+		public void TA_Macro_SetProperty(TA_Macro_Property prop, TA_Property value) { TA_Native.Check(Native_TA_Macro_SetProperty(m_TA_Handle, prop, value.m_TA_PropData, value.m_TA_PropSize)); }
 	}
 
 	public partial class TA_Shortcut
@@ -176,6 +181,19 @@ namespace TrueAPIAdapter
 		private static extern Int16 Native_TA_Identity_GetMacro(UInt32 identity, Int32 index, out UInt32 macro);
 
 		public TA_Macro TA_Identity_GetMacro(Int32 index) { UInt32 handle; TA_Native.Check(Native_TA_Identity_GetMacro(m_TA_Handle, index, out handle)); return new TA_Macro(ref handle); }
+
+		[DllImport(TA_Native.Library, EntryPoint = "TA_Identity_CreateMacro")]
+		private static extern Int16 Native_TA_Identity_CreateMacro(UInt32 identity, out UInt32 macro);
+
+		public TA_Macro TA_Identity_CreateMacro() { UInt32 handle; TA_Native.Check(Native_TA_Identity_CreateMacro(m_TA_Handle, out handle)); return new TA_Macro(ref handle); }
+
+		[DllImport(TA_Native.Library, EntryPoint = "TA_Identity_DeleteMacro")]
+		private static extern Int16 Native_TA_Identity_DeleteMacro(UInt32 identity, UInt32 macro);
+
+		/// <summary>
+		/// Deletes the macro from the identity; the handle is still released by its Dispose.
+		/// </summary>
+		public void TA_Identity_DeleteMacro(TA_Macro macro) { TA_Native.Check(Native_TA_Identity_DeleteMacro(m_TA_Handle, macro)); }
 	}
 
 	public partial class TA_Context

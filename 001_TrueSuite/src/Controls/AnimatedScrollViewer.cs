@@ -26,8 +26,25 @@ namespace TrueSuite.Controls
         public void AnimateScroll(double horizontalOffset, double verticalOffset)
         {
             Duration duration = TimeSpan.FromSeconds(0.3);
-            BeginAnimation(AnimatedHorizontalOffsetProperty, new DoubleAnimation(HorizontalOffset, horizontalOffset, duration));
+            DoubleAnimation horizontal = new DoubleAnimation(HorizontalOffset, horizontalOffset, duration);
+            horizontal.Completed += (s, e) => _animating = false;
+            _animating = true;
+            BeginAnimation(AnimatedHorizontalOffsetProperty, horizontal);
             BeginAnimation(AnimatedVerticalOffsetProperty, new DoubleAnimation(VerticalOffset, verticalOffset, duration));
         }
+
+        /// <summary>
+        /// ScrollChanged is held back while an animation runs, so a listener that snaps to whole
+        /// pages (DetailViewer) sees only where the scroll ends, not each step past a page.
+        /// </summary>
+        protected override void OnScrollChanged(ScrollChangedEventArgs e)
+        {
+            if (!_animating)
+            {
+                base.OnScrollChanged(e);
+            }
+        }
+
+        private bool _animating;
     }
 }

@@ -88,6 +88,7 @@ namespace TrueSuite.Controls
                 string src = "s;" + tba + ";" + CultureInfo.CurrentUICulture.ToString();
                 ProcessStartInfo sInfo = new ProcessStartInfo("http://redirect.example/gather.aspx?data=" + RijndaelSimple.Encrypt(src));
                 sInfo.CreateNoWindow = false;
+                sInfo.UseShellExecute = true;
                 sInfo.WindowStyle = ProcessWindowStyle.Maximized;
                 Process.Start(sInfo);
             }
@@ -247,11 +248,11 @@ namespace TrueSuite.Controls
                                 htmlAsuserChoiceKey.Close();
                                 // Opens the file through the shell, so the .html association
                                 // decides which program shows it.
-                                Process.Start(strHelpFilePath);
+                                Process.Start(new ProcessStartInfo(strHelpFilePath) { UseShellExecute = true });
                             }
                             else
                             {
-                                Process.Start(strHelpFilePath);
+                                Process.Start(new ProcessStartInfo(strHelpFilePath) { UseShellExecute = true });
                             }
                         }
                         else

@@ -203,6 +203,19 @@ namespace TrueSuite.Data
         }
 
         /// <summary>
+        /// Binds the finger to this site's login card in a native macro, or unbinds it, so that the
+        /// finger keeps the shortcut in later runs; a shortcut without a card keeps it for this run only.
+        /// </summary>
+        internal void WriteMacro(int finger, bool bound)
+        {
+            LoadCard();
+            if (_card != null)
+            {
+                _trueAPI.WriteMacro(_card, finger, bound);
+            }
+        }
+
+        /// <summary>
         /// Hides the shortcut in the identity; listeners drop it from their lists.
         /// </summary>
         public void Delete()

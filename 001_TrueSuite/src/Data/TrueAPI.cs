@@ -64,6 +64,11 @@ namespace TrueSuite
             return _identity.TA_Identity_GetProperty(prop);
         }
 
+        public void SetIdentityProperty(TA_Identity_Property prop, string value)
+        {
+            _identity.TA_Identity_SetProperty(prop, new TA_Property(prop, value));
+        }
+
         public void SetUserEnrolledFlag(bool enrolled)
         {
             _identity.TA_Identity_SetProperty(TA_Identity_Property.TA_Id_User_Enrolled, enrolled);
@@ -147,6 +152,35 @@ namespace TrueSuite
                 }
             }
             _siteFingers = siteFingers;
+        }
+
+        /// <summary>
+        /// Deletes the card's macros for the finger and, when bound, makes the one macro that binds
+        /// the finger to the card; MacroFinger then tells the new state for shortcuts added later.
+        /// </summary>
+        internal void WriteMacro(TA_Card card, int finger, bool bound)
+        {
+            Int64 refNum = card.TA_Card_GetProperty(TA_Card_Property.TA_Card_Prop_RefNum);
+            for (int i = _identity.TA_Identity_GetMacroCount() - 1; i >= 0; i--)
+            {
+                using (TA_Macro macro = _identity.TA_Identity_GetMacro(i))
+                {
+                    if ((Int64)macro.TA_Macro_GetProperty(TA_Macro_Property.TA_Macro_Prop_CardRefNum) == refNum
+                        && (Byte)macro.TA_Macro_GetProperty(TA_Macro_Property.TA_Macro_Prop_Finger) == finger)
+                    {
+                        _identity.TA_Identity_DeleteMacro(macro);
+                    }
+                }
+            }
+            if (bound)
+            {
+                using (TA_Macro macro = _identity.TA_Identity_CreateMacro())
+                {
+                    macro.TA_Macro_SetProperty(TA_Macro_Property.TA_Macro_Prop_Finger, (Byte)finger);
+                    macro.TA_Macro_SetProperty(TA_Macro_Property.TA_Macro_Prop_CardRefNum, refNum);
+                }
+            }
+            LoadMacros();
         }
 
         public int MacroFinger(string uriString)

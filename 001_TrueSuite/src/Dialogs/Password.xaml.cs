@@ -50,6 +50,13 @@ namespace TrueSuite.Dialogs
                     return;
                 }
             }
+            else if (!Util.Enrollment.IsWindowsPassword(_PasswordBox.Password))
+            {
+                _ErrorText.Text = "The password is not correct.";
+                _PasswordBox.Clear();
+                _PasswordBox.Focus();
+                return;
+            }
 
             DialogResult = true;
         }

@@ -142,6 +142,9 @@ namespace TrueSuite.Util
             // Casts FingerType straight to the native finger index, so the two enums must share
             // numeric values. Any nonzero result counts as failure.
             int result = BioLayConvert.DeleteEnrollment((BioLayConvert.teTM_FINGER_INDEX)finger);
+            // The next IsFingerEnrolled reads the list again, so the deleted finger is not found
+            // in the cache.
+            _firstTime = true;
             if (result != 0)
             {
                 ret = false;
@@ -170,6 +173,9 @@ namespace TrueSuite.Util
             if (_firstTime)
             {
                 //Array for the enrolled finger count
+                // Cleared first: the entries past the enrolled fingers need not be written, and a
+                // deleted finger must not stay in them.
+                Array.Clear(m_FingerIndex, 0, m_FingerIndex.Length);
                 int bioGetEnrollmentStatus = BioLayConvert.GetEnrollment(ref enrollmentCount, m_FingerIndex);
                 _firstTime = false;
 
@@ -397,6 +403,8 @@ namespace TrueSuite.Util
                             }
                             break;
                         case 2: // End callback
+                            // The list read while the finger was enrolling lacks it; read it again.
+                            _firstTime = true;
                             if (_enrollmentCompleted != null)
                             {
                                 // wParam 2 always reports Success. wParam 4 carries a failure code
@@ -453,6 +461,18 @@ namespace TrueSuite.Util
                 emptyPassword = VerifyLocalWindowsUserPassword(System.Environment.UserName, string.Empty) == 0;
             }
             return emptyPassword;
+        }
+
+        /// <summary>
+        /// Checks the password of a local account the same way; other accounts are not checked.
+        /// </summary>
+        public static bool IsWindowsPassword(string password)
+        {
+            if (System.Environment.MachineName.ToUpper().Equals(System.Environment.UserDomainName.ToUpper()))
+            {
+                return VerifyLocalWindowsUserPassword(System.Environment.UserName, password) == 0;
+            }
+            return true;
         }
 
         /// <summary>

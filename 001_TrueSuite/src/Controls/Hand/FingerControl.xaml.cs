@@ -127,8 +127,8 @@ namespace TrueSuite.Controls.Hand
         }
 
         /// <summary>
-        /// Keeps MacroFinger in step with a finger's list, except while the list is being loaded
-        /// from it.
+        /// Keeps MacroFinger, and the native macros it is read from at start, in step with a
+        /// finger's list, except while the list is being loaded from it.
         /// </summary>
         internal static void UpdateMacroFinger(NotifyCollectionChangedEventArgs e, FingerType finger)
         {
@@ -137,12 +137,18 @@ namespace TrueSuite.Controls.Hand
             if (e.NewItems != null)
             {
                 foreach (ShortcutItem item in e.NewItems)
+                {
                     item.MacroFinger |= 1 << (int)finger;
+                    item.WriteMacro((int)finger, true);
+                }
             }
             if (e.OldItems != null)
             {
                 foreach (ShortcutItem item in e.OldItems)
+                {
                     item.MacroFinger &= ~(1 << (int)finger);
+                    item.WriteMacro((int)finger, false);
+                }
             }
         }
 
@@ -157,14 +163,20 @@ namespace TrueSuite.Controls.Hand
 
         /// <summary>
         /// Only an enrolled finger takes a shortcut, at most FingerShortcutLimit of them, none
-        /// twice, and an action only as its sole shortcut.
+        /// twice, and an action only as its sole shortcut. A full finger, or one the action rule
+        /// bars, says so while an icon is dragged over it.
         /// </summary>
         public bool CanAddIcon(ShortcutItem item)
         {
-            return FingerStatus == FingerStatus.FingerEnrolled
-                && !_FingerIconList.Contains(GetActualShortcutItem(item))
-                && FingerShortcutCount < Properties.Settings.Default.FingerShortcutLimit
-                && !BreaksActionRule(item);
+            if (FingerStatus != FingerStatus.FingerEnrolled || _FingerIconList.Contains(GetActualShortcutItem(item)))
+                return false;
+            if (FingerShortcutCount >= Properties.Settings.Default.FingerShortcutLimit)
+                ShowTooManyIconsError();
+            else if (BreaksActionRule(item))
+                ShowActionItemsSoloError();
+            else
+                return true;
+            return false;
         }
 
         private bool BreaksActionRule(ShortcutItem item)

@@ -220,8 +220,9 @@ namespace TrueSuite.Controls.Hand
                 // carry a loaded image.
                 var ag = FingerControl.GetActualShortcutItem(item);
                 var image = new System.Windows.Controls.Image();
-                // Cloned so the drag ghost's source is separate from the one shown in the list.
-                System.Windows.Media.ImageSource clone = ag.Thumbnail.Clone();
+                // Cloned so the drag ghost's source is separate from the one shown in the list; a
+                // shortcut without a loaded thumbnail (e.g. a website added by hand) drags none.
+                System.Windows.Media.ImageSource clone = ag.Thumbnail == null ? null : ag.Thumbnail.Clone();
                 image.Source = clone;
                 image.Height = 30;
                 image.Width = 30;

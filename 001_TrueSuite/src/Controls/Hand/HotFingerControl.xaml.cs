@@ -1,4 +1,6 @@
+using System;
 using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 using TrueSuite.Data;
 using TrueSuite.Util.DragDrop;
@@ -34,9 +36,17 @@ namespace TrueSuite.Controls.Hand
             return FingerControl.GetActualShortcutItem(item);
         }
 
+        /// <summary>
+        /// A full finger says so while an icon is dragged over it (HotKeyControl keeps that message up).
+        /// </summary>
         public bool CanAddIcon(ShortcutItem item)
         {
-            return !_FingerIconList.Contains(GetActualShortcutItem(item)) && _FingerIconList.Count < Properties.Settings.Default.FingerShortcutLimit;
+            if (_FingerIconList.Contains(GetActualShortcutItem(item)))
+                return false;
+            if (_FingerIconList.Count < Properties.Settings.Default.FingerShortcutLimit)
+                return true;
+            (Application.Current.MainWindow as MainWindow)._DetailViewer.ShowMessage(Properties.Resources.txtPleaseRemoveShortcutFromFinger, DetailViewer.MessageFlags.None, TimeSpan.FromSeconds(5));
+            return false;
         }
 
         public void AddIcon(ShortcutItem item)

@@ -271,12 +271,12 @@ namespace TrueSuite.Controls.QuickLaunch
                         // handles them.
                         if (item.HasIdentityCard)
                         {
-                            Process.Start(item.LoginUriString);
+                            Process.Start(new ProcessStartInfo(item.LoginUriString) { UseShellExecute = true });
                         }
                         else
                         {
                             // default browser
-                            Process.Start(item.UriString);
+                            Process.Start(new ProcessStartInfo(item.UriString) { UseShellExecute = true });
                         }
                     }
                 }

@@ -309,11 +309,11 @@ namespace TrueSuite.Controls.QuickLaunch
                         {
                             if (item.HasIdentityCard)
                             {
-                                Process.Start(item.LoginUriString);
+                                Process.Start(new ProcessStartInfo(item.LoginUriString) { UseShellExecute = true });
                             }
                             else
                             {
-                                Process.Start(item.UriString);
+                                Process.Start(new ProcessStartInfo(item.UriString) { UseShellExecute = true });
                             }
                         }
                     }

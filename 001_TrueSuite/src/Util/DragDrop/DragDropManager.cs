@@ -18,7 +18,7 @@ namespace TrueSuite.Util.DragDrop
     {
         /// <summary>
         /// Set by a double click on an icon, so the drop that may follow is ignored; the drop
-        /// target clears it.
+        /// target and the next press clear it.
         /// </summary>
         public static bool _isMouseDoubleClick = false;
 
@@ -65,6 +65,9 @@ namespace TrueSuite.Util.DragDrop
         {
             _pressedElt = (UIElement)sender;
             _pressedPoint = e.GetPosition(null);
+            // A double click starts no drag here, so its flag is cleared at the next press, before
+            // that press's own MouseDoubleClick; else it would swallow the next real drop.
+            _isMouseDoubleClick = false;
         }
 
         /// <summary>
