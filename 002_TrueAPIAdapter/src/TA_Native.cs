@@ -10,6 +10,22 @@ namespace TrueAPIAdapter
 	{
 		public const String Library = "msaAuth";
 
+		public delegate Int16 PropertyRead(byte[] data, ref UInt32 size);
+
+		/// <summary>
+		/// Asks the native side for the property's size, then reads its bytes.
+		/// </summary>
+		public static TA_Property ReadProperty(String name, PropertyRead read)
+		{
+			UInt32 size = 0;
+			Check(read(null, ref size));
+			TA_Property value = new TA_Property();
+			value.SetSize((int)size);
+			Check(read(value.m_TA_PropData, ref size));
+			value.m_TA_PropName = name;
+			return value;
+		}
+
 		/// <summary>
 		/// Turns a negative native result into a TA_Exception.
 		/// </summary>
@@ -39,13 +55,7 @@ namespace TrueAPIAdapter
 		/// </summary>
 		public TA_Property TA_Card_GetProperty(TA_Card_Property prop)
 		{
-			UInt32 size = 0;
-			TA_Native.Check(Native_TA_Card_GetProperty(m_TA_Handle, prop, null, ref size));
-			TA_Property value = new TA_Property();
-			value.SetSize((int)size);
-			TA_Native.Check(Native_TA_Card_GetProperty(m_TA_Handle, prop, value.m_TA_PropData, ref size));
-			value.m_TA_PropName = prop.ToString();
-			return value;
+			return TA_Native.ReadProperty(prop.ToString(), (byte[] data, ref UInt32 size) => Native_TA_Card_GetProperty(m_TA_Handle, prop, data, ref size));
 		}
 
 		[DllImport(TA_Native.Library, EntryPoint = "TA_Card_SetProperty")]
@@ -74,13 +84,7 @@ namespace TrueAPIAdapter
 
 		public TA_Property TA_Macro_GetProperty(TA_Macro_Property prop)
 		{
-			UInt32 size = 0;
-			TA_Native.Check(Native_TA_Macro_GetProperty(m_TA_Handle, prop, null, ref size));
-			TA_Property value = new TA_Property();
-			value.SetSize((int)size);
-			TA_Native.Check(Native_TA_Macro_GetProperty(m_TA_Handle, prop, value.m_TA_PropData, ref size));
-			value.m_TA_PropName = prop.ToString();
-			return value;
+			return TA_Native.ReadProperty(prop.ToString(), (byte[] data, ref UInt32 size) => Native_TA_Macro_GetProperty(m_TA_Handle, prop, data, ref size));
 		}
 
 		[DllImport(TA_Native.Library, EntryPoint = "TA_Macro_SetProperty")]
@@ -101,13 +105,7 @@ namespace TrueAPIAdapter
 
 		public TA_Property TA_Shortcut_GetProperty(TA_Shortcut_Property prop)
 		{
-			UInt32 size = 0;
-			TA_Native.Check(Native_TA_Shortcut_GetProperty(m_TA_Handle, prop, null, ref size));
-			TA_Property value = new TA_Property();
-			value.SetSize((int)size);
-			TA_Native.Check(Native_TA_Shortcut_GetProperty(m_TA_Handle, prop, value.m_TA_PropData, ref size));
-			value.m_TA_PropName = prop.ToString();
-			return value;
+			return TA_Native.ReadProperty(prop.ToString(), (byte[] data, ref UInt32 size) => Native_TA_Shortcut_GetProperty(m_TA_Handle, prop, data, ref size));
 		}
 
 		[DllImport(TA_Native.Library, EntryPoint = "TA_Shortcut_SetProperty")]
@@ -128,13 +126,7 @@ namespace TrueAPIAdapter
 
 		public TA_Property TA_Identity_GetProperty(TA_Identity_Property prop)
 		{
-			UInt32 size = 0;
-			TA_Native.Check(Native_TA_Identity_GetProperty(m_TA_Handle, prop, null, ref size));
-			TA_Property value = new TA_Property();
-			value.SetSize((int)size);
-			TA_Native.Check(Native_TA_Identity_GetProperty(m_TA_Handle, prop, value.m_TA_PropData, ref size));
-			value.m_TA_PropName = prop.ToString();
-			return value;
+			return TA_Native.ReadProperty(prop.ToString(), (byte[] data, ref UInt32 size) => Native_TA_Identity_GetProperty(m_TA_Handle, prop, data, ref size));
 		}
 
 		[DllImport(TA_Native.Library, EntryPoint = "TA_Identity_SetProperty")]
@@ -216,13 +208,7 @@ namespace TrueAPIAdapter
 
 		public TA_Property TA_GetProperty(TA_API_Context_Property prop)
 		{
-			UInt32 size = 0;
-			TA_Native.Check(Native_TA_GetProperty(m_TA_Handle, prop, null, ref size));
-			TA_Property value = new TA_Property();
-			value.SetSize((int)size);
-			TA_Native.Check(Native_TA_GetProperty(m_TA_Handle, prop, value.m_TA_PropData, ref size));
-			value.m_TA_PropName = prop.ToString();
-			return value;
+			return TA_Native.ReadProperty(prop.ToString(), (byte[] data, ref UInt32 size) => Native_TA_GetProperty(m_TA_Handle, prop, data, ref size));
 		}
 
 		[DllImport(TA_Native.Library, EntryPoint = "TA_SetProperty")]

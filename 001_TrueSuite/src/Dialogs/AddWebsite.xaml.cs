@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using TrueSuite.Data;
 
 namespace TrueSuite.Dialogs
@@ -15,10 +16,13 @@ namespace TrueSuite.Dialogs
             InitializeComponent();
         }
 
-        private void OK_Click(object sender, RoutedEventArgs e)
+        /// <summary>
+        /// Checks the name and address typed in a site dialog: the address, or null with the error
+        /// shown.
+        /// </summary>
+        internal static Uri CheckSite(TextBox titleBox, TextBox uriBox, TextBlock errorText)
         {
-            string title = _TitleBox.Text.Trim();
-            string address = _UriBox.Text.Trim();
+            string address = uriBox.Text.Trim();
             // An address typed without a scheme, such as "www.example.com", is taken as http.
             if (address.Length > 0 && !address.Contains("://"))
             {
@@ -26,22 +30,32 @@ namespace TrueSuite.Dialogs
             }
 
             Uri uri;
-            if (title.Length == 0)
+            if (titleBox.Text.Trim().Length == 0)
             {
-                _ErrorText.Text = "Please type a name for the website.";
-                _TitleBox.Focus();
-                return;
+                errorText.Text = "Please type a name for the website.";
+                titleBox.Focus();
+                return null;
             }
             if (!Uri.TryCreate(address, UriKind.Absolute, out uri))
             {
-                _ErrorText.Text = "Please type a valid web address.";
-                _UriBox.Focus();
+                errorText.Text = "Please type a valid web address.";
+                uriBox.Focus();
+                return null;
+            }
+            return uri;
+        }
+
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            Uri uri = CheckSite(_TitleBox, _UriBox, _ErrorText);
+            if (uri == null)
+            {
                 return;
             }
 
             MainWindow mainWindow = Application.Current.MainWindow as MainWindow;
             ShortcutItem item = new ShortcutItem();
-            item.Title = title;
+            item.Title = _TitleBox.Text.Trim();
             item.Uri = uri;
             item.Kind = ShortcutKind.Personal;
             item.MacroFinger |= mainWindow.TrueAPI.MacroFinger(item.UriString);

@@ -33,25 +33,14 @@ namespace TrueSuite.Dialogs
         private void OK_Click(object sender, RoutedEventArgs e)
         {
             ShortcutItem item = (ShortcutItem)DataContext;
-            string title = _TitleBox.Text.Trim();
-            string address = _UriBox.Text.Trim();
-
-            Uri uri;
-            if (title.Length == 0)
+            Uri uri = AddWebsite.CheckSite(_TitleBox, _UriBox, _ErrorText);
+            if (uri == null)
             {
-                _ErrorText.Text = "Please type a name for the website.";
-                _TitleBox.Focus();
-                return;
-            }
-            if (!Uri.TryCreate(address, UriKind.Absolute, out uri))
-            {
-                _ErrorText.Text = "Please type a valid web address.";
-                _UriBox.Focus();
                 return;
             }
 
-            item.Title = title;
-            if (address != item.UriString)
+            item.Title = _TitleBox.Text.Trim();
+            if (uri.OriginalString != item.UriString)
             {
                 item.Uri = uri;
             }
