@@ -42,7 +42,7 @@ namespace TrueSuite.Data
                 _title = value;
                 if (_shortcut != null)
                 {
-                    TrueAPI.SetShortcutProperty(_shortcut, TA_Shortcut_Property.TA_Shortcut_Prop_Title, value ?? string.Empty);
+                    _shortcut.TA_Shortcut_SetProperty(TA_Shortcut_Property.TA_Shortcut_Prop_Title, value ?? string.Empty);
                 }
                 Notify("Title");
             }
@@ -56,7 +56,7 @@ namespace TrueSuite.Data
                 _kind = value;
                 if (_shortcut != null)
                 {
-                    TrueAPI.SetShortcutProperty(_shortcut, TA_Shortcut_Property.TA_Shortcut_Prop_Category, value.ToString());
+                    _shortcut.TA_Shortcut_SetProperty(TA_Shortcut_Property.TA_Shortcut_Prop_Category, value.ToString());
                 }
                 Notify("Kind");
             }
@@ -80,7 +80,7 @@ namespace TrueSuite.Data
                 _uriString = value;
                 if (_shortcut != null)
                 {
-                    TrueAPI.SetShortcutProperty(_shortcut, TA_Shortcut_Property.TA_Shortcut_Prop_URL, value ?? string.Empty);
+                    _shortcut.TA_Shortcut_SetProperty(TA_Shortcut_Property.TA_Shortcut_Prop_URL, value ?? string.Empty);
                 }
                 _cardLoaded = false;
                 _card = null;
@@ -222,7 +222,7 @@ namespace TrueSuite.Data
         {
             if (_shortcut != null)
             {
-                TrueAPI.SetShortcutProperty(_shortcut, TA_Shortcut_Property.TA_Shortcut_Prop_Hidden, true);
+                _shortcut.TA_Shortcut_SetProperty(TA_Shortcut_Property.TA_Shortcut_Prop_Hidden, true);
             }
             if (OnItemDeleted != null)
             {
@@ -302,8 +302,8 @@ namespace TrueSuite.Data
             _card = _trueAPI.FindCard(UriString);
             if (_card != null)
             {
-                _username = TrueAPI.CardText(_card, TA_Card_Property.TA_Card_Prop_Username);
-                _loginUri = TrueAPI.CardText(_card, TA_Card_Property.TA_Card_Prop_URL);
+                _username = _card.TA_Card_GetProperty(TA_Card_Property.TA_Card_Prop_Username);
+                _loginUri = _card.TA_Card_GetProperty(TA_Card_Property.TA_Card_Prop_URL);
             }
         }
 
@@ -394,31 +394,36 @@ namespace TrueSuite.Data
                 {
                     return null;
                 }
-                BitmapSource image;
-                if (IsShellIconFile(path))
+                if (!IsShellIconFile(path))
                 {
-                    using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(path))
-                    {
-                        image = Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                    }
+                    return LoadImageFile(path);
                 }
-                else
+                using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(path))
                 {
-                    BitmapImage bitmap = new BitmapImage();
-                    bitmap.BeginInit();
-                    bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                    bitmap.UriSource = new Uri(path, UriKind.Absolute);
-                    bitmap.EndInit();
-                    image = bitmap;
+                    BitmapSource image = Imaging.CreateBitmapSourceFromHIcon(icon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    image.Freeze();
+                    return image;
                 }
-                image.Freeze();
-                return image;
             }
             catch (Exception ex)
             {
                 LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, "ShortcutItem", "Thumbnail not loaded: " + path, ex);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// An image file read whole and frozen, so any thread may use it and the file stays free.
+        /// </summary>
+        internal static BitmapImage LoadImageFile(string path)
+        {
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.UriSource = new Uri(path, UriKind.Absolute);
+            bitmap.EndInit();
+            bitmap.Freeze();
+            return bitmap;
         }
 
         private static readonly BlockingCollection<ShortcutItem> _thumbnailQueue = new BlockingCollection<ShortcutItem>();

@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using TrueAPIAdapter;
 using TrueSuite.Data;
 using TrueSuite.Util;
@@ -241,13 +240,7 @@ namespace TrueSuite
             {
                 if (_avatarImage == null && File.Exists(AvatarImageFileName))
                 {
-                    BitmapImage image = new BitmapImage();
-                    image.BeginInit();
-                    image.CacheOption = BitmapCacheOption.OnLoad;
-                    image.UriSource = new Uri(AvatarImageFileName, UriKind.Absolute);
-                    image.EndInit();
-                    image.Freeze();
-                    _avatarImage = image;
+                    _avatarImage = ShortcutItem.LoadImageFile(AvatarImageFileName);
                 }
                 return _avatarImage;
             }
@@ -350,22 +343,12 @@ namespace TrueSuite
             return card;
         }
 
-        internal static string CardText(TA_Card card, TA_Card_Property prop)
-        {
-            return card.TA_Card_GetProperty(prop);
-        }
-
         /// <summary>
         /// The password is stored as its UTF-8 bytes, which the text conversion would give as Base64.
         /// </summary>
         internal static string CardPassword(TA_Card card)
         {
             return Encoding.UTF8.GetString(card.TA_Card_GetProperty(TA_Card_Property.TA_Card_Prop_Credential).m_TA_PropData);
-        }
-
-        internal static void SetShortcutProperty(TA_Shortcut shortcut, TA_Shortcut_Property prop, TA_Property value)
-        {
-            shortcut.TA_Shortcut_SetProperty(prop, value);
         }
 
         /// <summary>

@@ -218,6 +218,14 @@ namespace TrueSuite.Controls.Hand
 
         public void ShowTooManyIconsError()
         {
+            ShowRemoveShortcutMessage();
+        }
+
+        /// <summary>
+        /// Asks the user to take a shortcut off the finger; hot-key fingers say the same.
+        /// </summary>
+        internal static void ShowRemoveShortcutMessage()
+        {
             (Application.Current.MainWindow as MainWindow)._DetailViewer.ShowMessage(Properties.Resources.txtPleaseRemoveShortcutFromFinger, DetailViewer.MessageFlags.None, TimeSpan.FromSeconds(5));
         }
 

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -45,7 +44,7 @@ namespace TrueSuite.Controls.Hand
                 return false;
             if (_FingerIconList.Count < Properties.Settings.Default.FingerShortcutLimit)
                 return true;
-            (Application.Current.MainWindow as MainWindow)._DetailViewer.ShowMessage(Properties.Resources.txtPleaseRemoveShortcutFromFinger, DetailViewer.MessageFlags.None, TimeSpan.FromSeconds(5));
+            FingerControl.ShowRemoveShortcutMessage();
             return false;
         }
 
