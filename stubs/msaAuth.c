@@ -1,8 +1,8 @@
 /*
  * Stand-in for the native credential API library (msaAuth), which this machine lacks.
- * It exports only the functions that TrueAPIAdapter (002) and TrueAPIPrivateAdapterTrueSync (003)
- * call, keeping its own state: object handles that are released once, and sync sessions that hand
- * out their pending objects in batches. Tests and the example create objects and sessions through
+ * It exports the six releases (TA_Free and the TA_*_Free of identity, card, app, macro and shortcut)
+ * and the two sync calls (TA_Sync_Synchronize, TA_Sync_Free), keeping its own state: object handles
+ * that are released once, and sync sessions that hand out their pending objects in batches. Tests and the example create objects and sessions through
  * the TAStub_* functions, which the real library does not have.
  */
 #include <stdint.h>

@@ -18,12 +18,13 @@ namespace TrueAPIAdapter
 		TA_Card_Prompt_Allowed,
 		TA_Card_UsageCounter,
 		TA_Card_Display_DontShow,
-		TA_Card_Protected_End,
-		TA_Card_Verificaton_Bypassed,
+		// 14 was TA_Card_Protected_End, now the same value as TA_Card_Prop_IsDefault (last member); the numbers after it stay.
+		TA_Card_Verificaton_Bypassed = 15,
 		TA_Card_Macro_Activated,
 		TA_Card_VIP_Prompt_Allowed,
 		TA_Card_Prop_URL,
-		TA_Card_Prop_Username
+		TA_Card_Prop_Username,
+		TA_Card_Protected_End = TA_Card_Prop_IsDefault
 	}
 
 	public enum TA_App_Property

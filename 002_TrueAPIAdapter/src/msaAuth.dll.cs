@@ -191,6 +191,7 @@ namespace TrueAPIAdapter
                 case TA_API_Context_Property.TA_API_Version:
                 case TA_API_Context_Property.TA_API_PbaType:
                 case TA_API_Context_Property.TA_API_OTP_Type:
+                case TA_API_Context_Property.TA_API_EventMask:
                 case TA_API_Context_Property.TA_API_UserEnrollmentCount:
                 case TA_API_Context_Property.TA_API_UserFingerMask:
                 case TA_API_Context_Property.TA_API_VerifyTimeoutSecs:

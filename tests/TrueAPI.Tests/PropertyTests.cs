@@ -40,12 +40,10 @@ namespace TrueAPI.Tests
         }
 
         [Fact]
-        public void ProtectedEndIsStoredAsIsDefault()
+        public void DefaultFlagReadsBackAsGiven()
         {
-            TA_Property prop = new TA_Property(TA_Card_Property.TA_Card_Protected_End, "True");
-
-            Assert.Equal("TA_Card_Prop_IsDefault", prop.m_TA_PropName);
-            Assert.Equal("True", (String)prop);
+            Assert.Equal("False", (String)new TA_Property(TA_Card_Property.TA_Card_Prop_IsDefault, "False"));
+            Assert.Throws<FormatException>(() => new TA_Property(TA_Card_Property.TA_Card_Prop_IsDefault, "maybe"));
         }
 
         [Fact]
