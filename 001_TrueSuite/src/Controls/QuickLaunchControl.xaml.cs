@@ -166,6 +166,9 @@ namespace TrueSuite.Controls
                                                 launcher._AnimatedScrollViewer.HorizontalOffset,
                                                 0
                                                 );
+
+                // The toggle is shown in the grid view only.
+                launcher._SetShowPasswordToggleVisibility();
             }
         }
 

@@ -192,6 +192,8 @@ namespace TrueSuite
             return mask;
         }
 
+        private static readonly string[] GenericSecondLevels = { "ac", "co", "com", "edu", "gov", "mil", "net", "org", "or", "ne", "go" };
+
         /// <summary>
         /// The registered domain of a web address, e.g. "google.com" for
         /// "https://mail.google.com/x" and "bbc.co.uk" for "http://www.bbc.co.uk"; empty when the
@@ -210,9 +212,9 @@ namespace TrueSuite
             {
                 return parsed.Host;
             }
-            // A two-letter country code under a short second level ("co.uk", "com.au") keeps
-            // three labels.
-            int keep = (labels[n - 1].Length == 2 && labels[n - 2].Length <= 3) ? 3 : 2;
+            // A two-letter country code under a generic second level ("co.uk", "com.au") keeps
+            // three labels; "www.gmx.de" and "mail.gmx.de" are both "gmx.de".
+            int keep = (labels[n - 1].Length == 2 && Array.IndexOf(GenericSecondLevels, labels[n - 2].ToLowerInvariant()) >= 0) ? 3 : 2;
             return string.Join(".", labels, n - keep, keep);
         }
 

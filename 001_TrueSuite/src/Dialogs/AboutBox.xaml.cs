@@ -1,9 +1,8 @@
-using System.Reflection;
-
 namespace TrueSuite.Dialogs
 {
     /// <summary>
-    /// Interaction logic for AboutBox.xaml. Shows the program's name and version.
+    /// Interaction logic for AboutBox.xaml. Shows the program's name, which DialogBase chose as
+    /// the caption, and its version from the settings.
     /// </summary>
     public partial class AboutBox : DialogBase
     {
@@ -11,9 +10,8 @@ namespace TrueSuite.Dialogs
         {
             InitializeComponent();
 
-            AssemblyName name = Assembly.GetExecutingAssembly().GetName();
-            _ProductText.Text = name.Name;
-            _VersionText.Text = "Version " + name.Version;
+            _ProductText.Text = Properties.Resources.txtAboutTitle + " " + Title;
+            _VersionText.Text = Properties.Resources.txtVersion + " " + Properties.Settings.Default.Version + "." + Properties.Settings.Default.Build;
         }
     }
 }

@@ -32,13 +32,13 @@ namespace TrueSuite.Dialogs
             Uri uri;
             if (titleBox.Text.Trim().Length == 0)
             {
-                errorText.Text = "Please type a name for the website.";
+                errorText.Text = Properties.Resources.txtWebNameError;
                 titleBox.Focus();
                 return null;
             }
             if (!Uri.TryCreate(address, UriKind.Absolute, out uri))
             {
-                errorText.Text = "Please type a valid web address.";
+                errorText.Text = Properties.Resources.txtInvalidWebFormat;
                 uriBox.Focus();
                 return null;
             }

@@ -38,13 +38,13 @@ namespace TrueSuite.Dialogs
             {
                 if (_PasswordBox.Password.Length == 0)
                 {
-                    _ErrorText.Text = "Please type a password.";
+                    _ErrorText.Text = Properties.Resources.txtEmptyPassword;
                     _PasswordBox.Focus();
                     return;
                 }
                 if (_PasswordBox.Password != _ConfirmPasswordBox.Password)
                 {
-                    _ErrorText.Text = "The passwords do not match.";
+                    _ErrorText.Text = Properties.Resources.txtErrorPasswordMismatch;
                     _ConfirmPasswordBox.Clear();
                     _ConfirmPasswordBox.Focus();
                     return;

@@ -40,11 +40,14 @@ namespace TrueSuite.Dialogs
             }
 
             item.Title = _TitleBox.Text.Trim();
-            if (uri.OriginalString != item.UriString)
+            bool uriChanged = uri.OriginalString != item.UriString;
+            if (uriChanged)
             {
                 item.Uri = uri;
             }
-            if (_UsernameBox.Text != _username || _PasswordBox.Password != _password)
+            // A new address drops the item's card, so the login shown is written for it again.
+            if (_UsernameBox.Text != _username || _PasswordBox.Password != _password
+                || (uriChanged && (_UsernameBox.Text.Length > 0 || _PasswordBox.Password.Length > 0)))
             {
                 item.CreateOrUpdateIdentity(_UsernameBox.Text, _PasswordBox.Password);
             }

@@ -19,6 +19,15 @@ namespace TrueSuite.Util
         static extern int VerifyLocalWindowsUserPassword([MarshalAs(UnmanagedType.LPWStr)]string userName,
                                                                         [MarshalAs(UnmanagedType.LPWStr)]string password);
 
+        private const int LOGON32_LOGON_NETWORK = 3;
+        private const int LOGON32_PROVIDER_DEFAULT = 0;
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        static extern bool LogonUser(string userName, string domain, string password, int logonType, int logonProvider, out IntPtr token);
+
+        [DllImport("kernel32.dll")]
+        static extern bool CloseHandle(IntPtr handle);
+
         public delegate void EnrollmentStarted();
         public delegate void EnrollmentProgress(int percent, string status);
         public delegate void EnrollmentCompleted(EnrollReslt success);
@@ -464,7 +473,8 @@ namespace TrueSuite.Util
         }
 
         /// <summary>
-        /// Checks the password of a local account the same way; other accounts are not checked.
+        /// Checks the password of a local account the same way; a domain account is checked by a
+        /// network logon, which only Windows' acceptance of the password lets through.
         /// </summary>
         public static bool IsWindowsPassword(string password)
         {
@@ -472,6 +482,12 @@ namespace TrueSuite.Util
             {
                 return VerifyLocalWindowsUserPassword(System.Environment.UserName, password) == 0;
             }
+            IntPtr token;
+            if (!LogonUser(System.Environment.UserName, System.Environment.UserDomainName, password, LOGON32_LOGON_NETWORK, LOGON32_PROVIDER_DEFAULT, out token))
+            {
+                return false;
+            }
+            CloseHandle(token);
             return true;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
@@ -172,16 +173,19 @@ namespace TrueSuite.Controls.Hand
                 return false;
             if (FingerShortcutCount >= Properties.Settings.Default.FingerShortcutLimit)
                 ShowTooManyIconsError();
-            else if (BreaksActionRule(item))
+            else if (BreaksActionRule(_FingerIconList, item))
                 ShowActionItemsSoloError();
             else
                 return true;
             return false;
         }
 
-        private bool BreaksActionRule(ShortcutItem item)
+        /// <summary>
+        /// An action stands alone on a finger; hot-key fingers keep the same rule.
+        /// </summary>
+        internal static bool BreaksActionRule(IList<ShortcutItem> icons, ShortcutItem item)
         {
-            return FingerShortcutCount > 0 && (item.Kind == ShortcutKind.Action || _FingerIconList[0].Kind == ShortcutKind.Action);
+            return icons.Count > 0 && (item.Kind == ShortcutKind.Action || icons[0].Kind == ShortcutKind.Action);
         }
 
         public void AddIcon(ShortcutItem item)
@@ -189,7 +193,7 @@ namespace TrueSuite.Controls.Hand
             ShortcutItem actual = GetActualShortcutItem(item);
             if (_FingerIconList.Contains(actual))
                 return;
-            if (BreaksActionRule(actual))
+            if (BreaksActionRule(_FingerIconList, actual))
                 ShowActionItemsSoloError();
             else
                 _FingerIconList.Add(actual);
@@ -218,15 +222,15 @@ namespace TrueSuite.Controls.Hand
 
         public void ShowTooManyIconsError()
         {
-            ShowRemoveShortcutMessage();
+            ShowFingerMessage(Properties.Resources.txtPleaseRemoveShortcutFromFinger);
         }
 
         /// <summary>
-        /// Asks the user to take a shortcut off the finger; hot-key fingers say the same.
+        /// Tells the user why a finger refuses a shortcut; hot-key fingers say the same.
         /// </summary>
-        internal static void ShowRemoveShortcutMessage()
+        internal static void ShowFingerMessage(string text)
         {
-            (Application.Current.MainWindow as MainWindow)._DetailViewer.ShowMessage(Properties.Resources.txtPleaseRemoveShortcutFromFinger, DetailViewer.MessageFlags.None, TimeSpan.FromSeconds(5));
+            (Application.Current.MainWindow as MainWindow)._DetailViewer.ShowMessage(text, DetailViewer.MessageFlags.None, TimeSpan.FromSeconds(5));
         }
 
         /// <summary>
@@ -234,7 +238,7 @@ namespace TrueSuite.Controls.Hand
         /// </summary>
         public void ShowActionItemsSoloError()
         {
-            ShowTooManyIconsError();
+            ShowFingerMessage(Properties.Resources.txtActionItemsSolo);
         }
 
         private void _FingerButton_Click(object sender, RoutedEventArgs e)

@@ -36,21 +36,29 @@ namespace TrueSuite.Controls.Hand
         }
 
         /// <summary>
-        /// A full finger says so while an icon is dragged over it (HotKeyControl keeps that message up).
+        /// A full finger, or one the action rule bars, says so while an icon is dragged over it
+        /// (HotKeyControl keeps that message up).
         /// </summary>
         public bool CanAddIcon(ShortcutItem item)
         {
             if (_FingerIconList.Contains(GetActualShortcutItem(item)))
                 return false;
-            if (_FingerIconList.Count < Properties.Settings.Default.FingerShortcutLimit)
+            if (_FingerIconList.Count >= Properties.Settings.Default.FingerShortcutLimit)
+                FingerControl.ShowFingerMessage(Properties.Resources.txtPleaseRemoveShortcutFromFinger);
+            else if (FingerControl.BreaksActionRule(_FingerIconList, item))
+                FingerControl.ShowFingerMessage(Properties.Resources.txtActionItemsSolo);
+            else
                 return true;
-            FingerControl.ShowRemoveShortcutMessage();
             return false;
         }
 
         public void AddIcon(ShortcutItem item)
         {
-            _FingerIconList.Add(GetActualShortcutItem(item));
+            ShortcutItem actual = GetActualShortcutItem(item);
+            if (FingerControl.BreaksActionRule(_FingerIconList, actual))
+                FingerControl.ShowFingerMessage(Properties.Resources.txtActionItemsSolo);
+            else
+                _FingerIconList.Add(actual);
         }
 
         public void MoveIcon(HotFingerControl from, ShortcutItem item)

@@ -568,7 +568,7 @@ namespace TrueSuite.Controls.QuickLaunch
         /// <param name="e">e</param>
         private void HideOrDelete_Loaded(object sender, RoutedEventArgs e)
         {
-            // Application, Action and Folder rows get no Edit or Hide button; the check runs each
+            // Application, Action and Folder rows get no Edit, Hide or Print button; the check runs each
             // time a button is loaded.
             if (((FrameworkElement)sender).DataContext is ShortcutItem)
             {
