@@ -76,7 +76,7 @@ namespace TrueSuite.Controls.Hand
                                     // An action must be a finger's only shortcut: reject an action
                                     // onto a non-empty finger, or anything onto a finger whose
                                     // first item is an action.
-                                    if ((shortcutItem.Kind == ShortcutKind.Action && finger._FingerIconList.Count != 0) || (finger._FingerIconList.Count > 0 && finger._FingerIconList[0].Kind == ShortcutKind.Action))
+                                    if (FingerControl.BreaksActionRule(finger._FingerIconList, shortcutItem))
                                         finger.ShowActionItemsSoloError();
                                     else
                                     {
