@@ -145,8 +145,7 @@ namespace TrueSuite
         {
             try
             {
-                Microsoft.Win32.RegistryKey regkey;
-                regkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\RenviNia\TrueSuite");
+                using Microsoft.Win32.RegistryKey regkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\RenviNia\TrueSuite");
                 if (regkey != null)
                 {
                     string tmp = Convert.ToString(regkey.GetValue("TBA_HOME"));
@@ -222,6 +221,11 @@ namespace TrueSuite
                         Properties.Settings.Default.LastName = string.Empty;
                     }
                 }
+            }
+            else
+            {
+                Properties.Settings.Default.FirstName = string.Empty;
+                Properties.Settings.Default.LastName = string.Empty;
             }
             Properties.Settings.Default.Country = _trueAPI.GetIdentityProperty(TrueAPIAdapter.TA_Identity_Property.TA_Identity_Country);
             Properties.Settings.Default.Zip = _trueAPI.GetIdentityProperty(TrueAPIAdapter.TA_Identity_Property.TA_Identity_ZIP);
@@ -579,6 +583,8 @@ namespace TrueSuite
             _bClosed = true;
 
             BioLayConvert.RemoveDeviceConnectionHook();
+
+            base.OnClosed(e);
         }
 
         public TrueAPI TrueAPI

@@ -338,9 +338,9 @@ namespace TrueAPIAdapter
                 else if((ta_String == "TA_Macro_Prop_Finger"))
                 {
                     int retVal = ta_Property;
-                    // The value is reduced modulo 255 before formatting. For example, 300 becomes
-                    // "45".
-                    op_Ref_Res = Convert.ToString(retVal % 255);
+                    // The value is reduced to a byte before formatting. For example, 300 becomes
+                    // "44" and 255 stays "255".
+                    op_Ref_Res = Convert.ToString(retVal % 256);
                 }
                 else if((ta_String == "TA_Card_Prop_Bound"))
                 {
@@ -411,9 +411,8 @@ namespace TrueAPIAdapter
                 }
 				else
 				{
-					// The decoded length starts at the full buffer length and drops by one per
-					// zero byte.
-					UInt32 strLen = (UInt32)ta_Property.m_TA_PropData.Length;
+					// The decoded length counts the bytes before the first zero byte.
+					UInt32 strLen = 0;
 					System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
 					Byte[] bytes = ta_Property.m_TA_PropData;
 
@@ -422,12 +421,11 @@ namespace TrueAPIAdapter
 						sbyte s = (sbyte)data;
 						if(s == 0)
 						{
-							// Every zero byte, wherever it sits, shortens the decoded length by
-							// one, and decoding always starts at offset 0. For example, the 6
-							// bytes "abc" followed by three zeros decode with length 6 - 3 = 3,
-							// giving "abc".
-							strLen--;
+							// The text ends at the first zero byte, whatever follows it. For
+							// example, "abc", a zero and "xy" decode as "abc".
+							break;
 						}
+						strLen++;
 					}
 
 					op_Ref_Res = encoding.GetString(ta_Property.m_TA_PropData, 0, (int)strLen);

@@ -21,6 +21,7 @@ namespace TrueAPI.Tests
             Assert.Equal("TA_API_Version_1_0", (String)new TA_Property(TA_API_Context_Property.TA_API_Version, "65536"));
             Assert.Equal("TA_Err_NotFound", (String)new TA_Property(TA_API_Context_Property.TA_API_LastError, "-5"));
             Assert.Equal("True", (String)new TA_Property(TA_API_Context_Property.TA_API_HasSensor, " TRUE "));
+            Assert.Equal("5", (String)new TA_Property(TA_API_Context_Property.TA_API_EventMask, "5"));
         }
 
         [Fact]

@@ -303,6 +303,7 @@ namespace TrueSuite.Controls
             {
                 _GoodImage.Visibility = Visibility.Visible;
                 _BadImage.Visibility = Visibility.Collapsed;
+                _ErrorMessageTimer.Stop();
             }
             else if (messageText == Properties.Resources.txtErrorSwipeTooHigh ||
                 messageText == Properties.Resources.txtErrorSwipeTooHigh ||
@@ -633,7 +634,6 @@ namespace TrueSuite.Controls
                         ImageSource src = new BitmapImage(new Uri(openFileDialog.FileName));
                         // The picked picture is re-encoded to the avatar file. The encoder follows
                         // the extension, and an unknown extension is saved as JPEG.
-                        FileStream stream = new FileStream(_MainWindow.TrueAPI.AvatarImageFileName, FileMode.Create, FileAccess.Write);
                         string fileExt = Path.GetExtension(openFileDialog.FileName).ToLower();
                         BitmapEncoder encoder;
                         switch (fileExt)
@@ -665,6 +665,9 @@ namespace TrueSuite.Controls
                         }
                         BitmapSource saveThis = (BitmapSource)src;
                         encoder.Frames.Add(BitmapFrame.Create(saveThis));
+                        // Opened only once the picture has decoded, so a picture that fails
+                        // leaves the avatar file as it was; closed on failure as well.
+                        using FileStream stream = new FileStream(_MainWindow.TrueAPI.AvatarImageFileName, FileMode.Create, FileAccess.Write);
                         encoder.Save(stream);
                         stream.Flush();
                         stream.Close();

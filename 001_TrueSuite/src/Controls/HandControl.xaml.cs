@@ -33,6 +33,7 @@ namespace TrueSuite.Controls
                 this.Unloaded += (d, e) =>
                     {
                         FingerControl.OnFingerButtonClicked -= new FingerControl.FingerButtonClicked(FingerControl_OnFingerButtonClicked);
+                        FingerControl.OnFingerStatusChanged -= new FingerControl.FingerStatusChanged(FingerControl_OnFingerStatusChanged);
                     };
             }
             catch (Exception ex)

@@ -188,7 +188,7 @@ namespace TrueSuite.Controls
         {
             try
             {
-                RegistryKey rk = Registry.LocalMachine.OpenSubKey("Software\\RenviNia\\TrueSuite");
+                using RegistryKey rk = Registry.LocalMachine.OpenSubKey("Software\\RenviNia\\TrueSuite");
                 if (rk != null)
 	            {
                     // TBA_HOME is joined directly to "Help\\…", so the stored value must already
@@ -243,7 +243,12 @@ namespace TrueSuite.Controls
                                 // choice is never overwritten.
                                 if (htmlAsuserChoiceKey.GetValue("Progid") == null)
                                 {
-                                    htmlAsuserChoiceKey.SetValue("Progid", "IE.AssocFile.HTM");
+                                    // The key was opened read-only, so it is opened writable
+                                    // only here, where a value is written.
+                                    using (RegistryKey writableKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.html\\UserChoice", true))
+                                    {
+                                        writableKey.SetValue("Progid", "IE.AssocFile.HTM");
+                                    }
                                 }
                                 htmlAsuserChoiceKey.Close();
                                 // Opens the file through the shell, so the .html association
@@ -260,7 +265,6 @@ namespace TrueSuite.Controls
                             LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, strHelpFilePath + "not exist");
                         }
                     }
-                    // Reached only when no exception was thrown above.
                     rk.Close();
 	            }
             }

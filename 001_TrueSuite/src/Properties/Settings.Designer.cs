@@ -48,7 +48,7 @@ namespace TrueSuite.Properties {
             get {
                 bool lReturn = false;
                 try {
-                    Microsoft.Win32.RegistryKey oRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\RenviNia\\TrueSuite");
+                    using Microsoft.Win32.RegistryKey oRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\RenviNia\\TrueSuite");
                     if (oRegistryKey != null) {
                         int iValue = (int)oRegistryKey.GetValue("Biometricless");
                         if (iValue == 1) {

@@ -303,8 +303,9 @@ namespace TrueSuite.Util
             }
             catch (Exception ex)
             {
+                LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, "Enrollment.DoEnrolment", "threw", ex);
             }
-            // Any exception is swallowed, so the caller gets Failed.
+            // Any exception is logged, and the caller gets Failed.
             LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, "-DoEnrolment");
             return enrollResult;
         }

@@ -199,14 +199,13 @@ namespace TrueSuite.Controls.QuickLaunch
                         // this is to check whether the modifying icon is beyond the scroll viewer
                         if (_ScrollViewer.HorizontalOffset > 0)
                         {
-                            // Below the last-page limit, the offset is rebuilt as
-                            // button.ActualWidth times the index. ActualWidth excludes the 6-unit
-                            // margin, so this can differ from the offset reached by the page
-                            // buttons.
+                            // Below the last-page limit, the offset is rebuilt as the button's
+                            // width plus its 6-unit margin times the index, as the page buttons
+                            // step.
                             if (firstVisibleIndex < _ItemsControl.Items.Count - visibleNum)
                             {
                                 // we need to scroll to position that is beyond the scroll viewer
-                                _ScrollViewer.ScrollToHorizontalOffset(button.ActualWidth * firstVisibleIndex);
+                                _ScrollViewer.ScrollToHorizontalOffset((button.ActualWidth + 6) * firstVisibleIndex);
                             }
                             else
                             {
@@ -365,7 +364,7 @@ namespace TrueSuite.Controls.QuickLaunch
                         if (firstVisibleIndex < _ItemsControl.Items.Count - visibleNum)
                         {
                             // we need to scroll back to the first visible item
-                            _ScrollViewer.ScrollToHorizontalOffset(button.ActualWidth * firstVisibleIndex);
+                            _ScrollViewer.ScrollToHorizontalOffset((button.ActualWidth + 6) * firstVisibleIndex);
                         }
                         else
                         {
@@ -403,7 +402,6 @@ namespace TrueSuite.Controls.QuickLaunch
                     if (BioLayConvert.OTPSearchURL(item.LoginUriString) == true)
                     {
                         _MainWindow._DetailViewer.ShowOTPMessage(true);
-                        showOTPMessage = true;
                     }
                 }
             }
@@ -411,7 +409,7 @@ namespace TrueSuite.Controls.QuickLaunch
 
         private void Image_MouseLeave(object sender, MouseEventArgs e)
         {
-            // If we asked for OTP Whitelist don't hide it when the mouse leaves
+            // While the edit dialog has asked for the OTP Whitelist, don't hide it when the mouse leaves
             if (!showOTPMessage)
                 _MainWindow._DetailViewer.ShowOTPMessage(false);
         }
