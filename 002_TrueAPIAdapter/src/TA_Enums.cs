@@ -18,7 +18,7 @@ namespace TrueAPIAdapter
 		TA_Card_Prompt_Allowed,
 		TA_Card_UsageCounter,
 		TA_Card_Display_DontShow,
-		// 14 was TA_Card_Protected_End, now the same value as TA_Card_Prop_IsDefault (last member); the numbers after it stay.
+		// 14 is not used: TA_Card_Protected_End shares TA_Card_Prop_IsDefault's value (last member), and the numbers after it stay.
 		TA_Card_Verificaton_Bypassed = 15,
 		TA_Card_Macro_Activated,
 		TA_Card_VIP_Prompt_Allowed,

@@ -52,7 +52,7 @@ namespace TrueAPIPrivateAdapter.TrueSync
         {
             get
             {
-                // Flags bit 4 marks the object as new.
+                // The flag value 4 marks the object as new.
                 return (Flags & 4u) != 0u;
             }
         }
@@ -61,7 +61,7 @@ namespace TrueAPIPrivateAdapter.TrueSync
         {
             get
             {
-                // Flags bit 8 marks the object as missing.
+                // The flag value 8 marks the object as missing.
                 return (Flags & 8u) != 0u;
             }
         }

@@ -85,14 +85,13 @@ namespace TrueAPIPrivateAdapter.TrueSync
         {
             unsafe
             {
-                NativeAPI.TA_SyncObjArray* ptr = objects.GetPtr();
-                // Negative results are errors except -96, which signals that synchronization has
-                // finished.
-                Int16 nResult = NativeAPI.TAHelpers.TA_Sync_Synchronize(mSession, ptr);
+                // Negative results are errors except TA_Err_SyncFinished, which signals that
+                // synchronization has finished.
+                Int16 nResult = NativeAPI.TAHelpers.TA_Sync_Synchronize(mSession, objects.GetPtr());
                 if (nResult >= 0) {
                     return true;
                 }
-                else if (nResult == -96)
+                else if (nResult == (Int16)TA_ErrorKinds.TA_Err_SyncFinished)
                 {
                     return false;
                 }

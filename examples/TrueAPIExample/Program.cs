@@ -26,9 +26,9 @@ namespace TrueAPIExample
             Console.WriteLine("Card {0} released", (UInt32)card);
 
             UInt32 id = TAStub_SyncOpen();
-            for (int obj = 1; obj <= 3; obj++)
+            for (int objID = 1; objID <= 3; objID++)
             {
-                TAStub_SyncAdd(id, obj, (int)TAP_SyncClass.TA_SyncClass_All, (int)TAP_SyncAction.TA_SyncAction_Download, 0, 4u);
+                TAStub_SyncAdd(id, objID, (int)TAP_SyncClass.TA_SyncClass_All, (int)TAP_SyncAction.TA_SyncAction_Download, 0, 4u);
             }
             TAP_SyncSession session = new TAP_SyncSession(id);
             TAP_SyncObjArray objects = new TAP_SyncObjArray();

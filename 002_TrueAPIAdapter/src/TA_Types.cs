@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.Runtime.InteropServices;
 using System.Data;
 using System.Xml.Serialization;
 using System.Xml.Schema;
@@ -39,7 +38,7 @@ namespace TrueAPIAdapter
 					ta_Prop = (TA_Property)Convert.ToInt32(ta_String);
 					break;
 
-				case TA_Card_Property.TA_Card_Protected_End:
+				case TA_Card_Property.TA_Card_Prop_IsDefault:
 				case TA_Card_Property.TA_Card_Verificaton_Bypassed:
 				case TA_Card_Property.TA_Card_Macro_Activated:
 				case TA_Card_Property.TA_Card_VIP_Prompt_Allowed:
@@ -59,10 +58,10 @@ namespace TrueAPIAdapter
 			// match exactly one of the names tested there, or the bytes are decoded as UTF-8 text.
 			ta_Prop.m_TA_PropName = Enum.GetName(prop.GetType(), prop);
 
-            // The native side stores this property under TA_Card_Prop_IsDefault, so the enum name
-            // is replaced. The String conversion only lists TA_Card_Prop_IsDefault among the
-            // boolean names, so without this step the value would be decoded as text.
-            if( prop == TA_Card_Property.TA_Card_Protected_End && ta_Prop.m_TA_PropName != "TA_Card_Prop_IsDefault" )
+            // TA_Card_Protected_End shares this value, so GetName may give either name. The String
+            // conversion only lists TA_Card_Prop_IsDefault among the boolean names, so without this
+            // step the value would be decoded as text.
+            if( prop == TA_Card_Property.TA_Card_Prop_IsDefault && ta_Prop.m_TA_PropName != "TA_Card_Prop_IsDefault" )
             {
                 ta_Prop.m_TA_PropName = "TA_Card_Prop_IsDefault";
             }
@@ -77,8 +76,7 @@ namespace TrueAPIAdapter
 		/// </summary>
 		public TA_Property(TA_App_Property prop, String ta_String)
 		{
-			TA_Property ta_Prop = null;
-            ta_Prop = (TA_Property)ta_String;
+			TA_Property ta_Prop = (TA_Property)ta_String;
 	        ta_Prop.m_TA_PropName = Enum.GetName(prop.GetType(), prop);
 			this.op_Assign(ta_Prop);
 		}
@@ -110,7 +108,6 @@ namespace TrueAPIAdapter
 		public TA_Property(TA_Shortcut_Property prop, String ta_String)
 		{
 			TA_Property ta_Prop = null;
-            ta_Prop = null;
 
             switch(prop)
             {
@@ -146,7 +143,6 @@ namespace TrueAPIAdapter
         public TA_Property(TA_Identity_Property prop, String ta_String)
 		{
 			TA_Property ta_Prop = null;
-            ta_Prop = null;
 
             switch(prop)
             {
@@ -175,7 +171,6 @@ namespace TrueAPIAdapter
 		public TA_Property(TA_API_Context_Property prop, String ta_String)
 		{
 			TA_Property ta_Prop = null;
-            ta_Prop = null;
 
 			switch(prop)
 			{
@@ -235,8 +230,7 @@ namespace TrueAPIAdapter
             // property. A source whose m_TA_PropData is null cannot be copied here.
             this.m_TA_PropData = (byte[])ta_Property.m_TA_PropData.Clone();
 
-			TA_Property op_Ref_Res = this;
-			return op_Ref_Res;
+			return this;
 		}
 
 		public void SetSize(int length)
@@ -254,7 +248,6 @@ namespace TrueAPIAdapter
 		/// </summary>
 		public static implicit operator TA_Property(String ta_String)
 		{
-			TA_Property op_Ref_Res = null;
 			TA_Property ta_Prop = new TA_Property();
 		
 			System.Text.UTF8Encoding encoding = new System.Text.UTF8Encoding();
@@ -267,147 +260,144 @@ namespace TrueAPIAdapter
 				ta_Prop.m_TA_PropData[j++] = data;
 			}
 
-			op_Ref_Res = ta_Prop;
-
-			return op_Ref_Res;
+			return ta_Prop;
 		}
 
 		public static implicit operator String (TA_Property ta_Property)
 		{
-			String ta_String = null;
-            String op_Ref_Res = null;
+            String result = null;
 
 			// A null property, a null buffer or a zero buffer length all give an empty string
 			// instead of throwing.
 			if(object.ReferenceEquals(ta_Property, null))
             {
-                op_Ref_Res = String.Empty;
+                result = String.Empty;
             }
             else if(ta_Property.m_TA_PropData == null)
             {
-                op_Ref_Res = String.Empty;
+                result = String.Empty;
             }
 			else if(ta_Property.m_TA_BufLen == 0)
 			{
-				op_Ref_Res = String.Empty;
+				result = String.Empty;
 			}
 			else
 			{
-                ta_String = ta_Property.m_TA_PropName;
-                if(ta_String == "TA_API_Version")
+                String name = ta_Property.m_TA_PropName;
+                if(name == "TA_API_Version")
                 {
                     // This name is tested before the generic UInt32 list further down, so a
                     // version becomes an enum name such as a TA_API_Version_Number member rather
                     // than a number.
                     TA_API_Version_Number version = (TA_API_Version_Number)ta_Property;
-                    op_Ref_Res = Enum.GetName(version.GetType(), version);
+                    result = Enum.GetName(version.GetType(), version);
                 }
-                else if(ta_String == "TA_Card_Prop_Kind")
+                else if(name == "TA_Card_Prop_Kind")
                 {
                     // This is tested before the int list below, so a kind comes back as its
                     // TA_Card_Kind name. A value with no matching member makes GetName return
                     // null.
                     TA_Card_Kind kind = (TA_Card_Kind)(int)ta_Property;
-                    op_Ref_Res = Enum.GetName(kind.GetType(), kind);
+                    result = Enum.GetName(kind.GetType(), kind);
                 }
-                else if(ta_Property.m_TA_PropName == "TA_API_LastError")
+                else if(name == "TA_API_LastError")
                 {
                     // The error is returned as its TA_ErrorKinds name, which is the form
                     // Enum.Parse accepts in the context constructor.
                     TA_ErrorKinds eData = (TA_ErrorKinds)ta_Property; 
-                    op_Ref_Res = Enum.GetName(eData.GetType(), eData);
+                    result = Enum.GetName(eData.GetType(), eData);
                 }
-				else if((ta_String == "TA_API_HasSensor") ||
-                        (ta_String == "TA_API_Keep_Dialogs_OOP") ||
-                        (ta_String == "TA_API_ShortcutCascadeDelete") ||
-                        (ta_String == "TA_API_PbaEnabled") ||
-                        (ta_String == "TA_API_SsoEnabled") ||
-                        (ta_String == "TA_API_AllowWindowsPassword") ||
-                        (ta_String == "TA_Id_User_Enrolled") ||
-						(ta_String == "TA_Card_Verificaton_Bypassed") ||
-                        (ta_String == "TA_Card_Prop_IsDefault") ||
-                        (ta_String == "TA_Card_Macro_Activated") ||
-                        (ta_String == "TA_Card_VIP_Prompt_Allowed") ||
-                        (ta_String == "TA_Shortcut_Prop_Localize") ||
-                        (ta_String == "TA_Shortcut_Prop_Preloaded") ||
-                        (ta_String == "TA_Shortcut_Prop_Hidden"))
+				else if((name == "TA_API_HasSensor") ||
+                        (name == "TA_API_Keep_Dialogs_OOP") ||
+                        (name == "TA_API_ShortcutCascadeDelete") ||
+                        (name == "TA_API_PbaEnabled") ||
+                        (name == "TA_API_SsoEnabled") ||
+                        (name == "TA_API_AllowWindowsPassword") ||
+                        (name == "TA_Id_User_Enrolled") ||
+						(name == "TA_Card_Verificaton_Bypassed") ||
+                        (name == "TA_Card_Prop_IsDefault") ||
+                        (name == "TA_Card_Macro_Activated") ||
+                        (name == "TA_Card_VIP_Prompt_Allowed") ||
+                        (name == "TA_Shortcut_Prop_Localize") ||
+                        (name == "TA_Shortcut_Prop_Preloaded") ||
+                        (name == "TA_Shortcut_Prop_Hidden"))
 				{
 					Boolean retVal = ta_Property;
-					op_Ref_Res = Convert.ToString(retVal);
+					result = Convert.ToString(retVal);
 				}
-                else if((ta_String == "TA_Macro_Prop_Finger"))
+                else if((name == "TA_Macro_Prop_Finger"))
                 {
                     int retVal = ta_Property;
                     // The value is reduced to a byte before formatting. For example, 300 becomes
                     // "44" and 255 stays "255".
-                    op_Ref_Res = Convert.ToString(retVal % 256);
+                    result = Convert.ToString(retVal % 256);
                 }
-                else if((ta_String == "TA_Card_Prop_Bound"))
+                else if((name == "TA_Card_Prop_Bound"))
                 {
                     Byte retVal = ta_Property;
-                    op_Ref_Res = Convert.ToString(retVal);
+                    result = Convert.ToString(retVal);
                 }
-				else if((ta_String == "TA_Card_Prop_Kind") ||
-						(ta_String == "TA_Card_Prop_SyncId") ||
-                        (ta_String == "TA_Shortcut_Prop_Index"))
+				else if((name == "TA_Card_Prop_Kind") ||
+						(name == "TA_Card_Prop_SyncId") ||
+                        (name == "TA_Shortcut_Prop_Index"))
 				{
 					int retVal = ta_Property;
-					op_Ref_Res = Convert.ToString(retVal);
+					result = Convert.ToString(retVal);
 				}
-                else if((ta_String == "TA_API_Version") ||
-                        (ta_String == "TA_API_PbaType") ||
-                        (ta_String == "TA_API_OTP_Type") ||
-                        (ta_String == "TA_API_EventMask") ||
-                        (ta_String == "TA_API_UserEnrollmentCount") ||
-                        (ta_String == "TA_API_UserFingerMask") ||
-                        (ta_String == "TA_API_VerifyTimeoutSecs") ||
-                        (ta_String == "TA_API_BiometricAttemptLimit") ||
-                        (ta_String == "TA_API_PasswordAttemptLimit") ||
-                        (ta_String == "TA_API_SkinIndex") ||
-                        (ta_String == "TA_Id_Subscription") ||
-                        (ta_String == "TA_Card_UsageCounter") ||
-                        (ta_String == "TA_Card_Display_DontShow") ||
-						(ta_String == "TA_Shortcut_Prop_Ratio") ||
-                        (ta_String == "TA_Shortcut_Prop_Frequency"))
+                else if((name == "TA_API_Version") ||
+                        (name == "TA_API_PbaType") ||
+                        (name == "TA_API_OTP_Type") ||
+                        (name == "TA_API_EventMask") ||
+                        (name == "TA_API_UserEnrollmentCount") ||
+                        (name == "TA_API_UserFingerMask") ||
+                        (name == "TA_API_VerifyTimeoutSecs") ||
+                        (name == "TA_API_BiometricAttemptLimit") ||
+                        (name == "TA_API_PasswordAttemptLimit") ||
+                        (name == "TA_API_SkinIndex") ||
+                        (name == "TA_Id_Subscription") ||
+                        (name == "TA_Card_UsageCounter") ||
+                        (name == "TA_Card_Display_DontShow") ||
+						(name == "TA_Shortcut_Prop_Ratio") ||
+                        (name == "TA_Shortcut_Prop_Frequency"))
 				{
 					UInt32 retVal = ta_Property;
-					op_Ref_Res = Convert.ToString(retVal);
+					result = Convert.ToString(retVal);
 				}
-                else if((ta_String == "TA_API_Authenticated") ||
-						(ta_String == "TA_Id_Discovery_Allowed") ||
-						(ta_String == "TA_Id_VIP_Discovery_Allowed") ||
-						(ta_String == "TA_Card_Prop_Created") ||
-						(ta_String == "TA_Card_Prop_Modified") ||
-						(ta_String == "TA_Card_Prop_RefNum") ||
-						(ta_String == "TA_Card_Prompt_Allowed") ||
-						(ta_String == "TA_Shortcut_Prop_Created") ||
-						(ta_String == "TA_Shortcut_Prop_Modified")||
-						(ta_String == "TA_Macro_Prop_Created")||
-						(ta_String == "TA_Macro_Prop_Modified") ||
-						(ta_String == "TA_Macro_Prop_CardRefNum"))
+                else if((name == "TA_API_Authenticated") ||
+						(name == "TA_Id_Discovery_Allowed") ||
+						(name == "TA_Id_VIP_Discovery_Allowed") ||
+						(name == "TA_Card_Prop_Created") ||
+						(name == "TA_Card_Prop_Modified") ||
+						(name == "TA_Card_Prop_RefNum") ||
+						(name == "TA_Card_Prompt_Allowed") ||
+						(name == "TA_Shortcut_Prop_Created") ||
+						(name == "TA_Shortcut_Prop_Modified")||
+						(name == "TA_Macro_Prop_Created")||
+						(name == "TA_Macro_Prop_Modified") ||
+						(name == "TA_Macro_Prop_CardRefNum"))
 				{
 					Int64 retVal = ta_Property;
-					op_Ref_Res = Convert.ToString(retVal);
+					result = Convert.ToString(retVal);
 				}
-				else if((ta_String == "TA_API_ParentWindowHandle") ||
-						(ta_String == "TA_Shortcut_Prop_Created") ||
-						(ta_String == "TA_Shortcut_Prop_Modified"))
+				else if((name == "TA_API_ParentWindowHandle") ||
+						(name == "TA_Shortcut_Prop_Created") ||
+						(name == "TA_Shortcut_Prop_Modified"))
 				{
 					UInt64 retVal = ta_Property;
-					op_Ref_Res = Convert.ToString(retVal);
+					result = Convert.ToString(retVal);
 				}
-                else if((ta_String == "TA_Id_Shared_Secret") ||
-                        (ta_String == "TA_Card_Prop_Credential") ||
-                        (ta_String == "TA_Card_Prop_Image_ico") ||
-                        (ta_String == "TA_Card_Prop_Image_png") ||
-                        (ta_String == "TA_Card_Prop_Image_jpg") ||
-                        (ta_String == "TA_App_Image_ico") ||
-                        (ta_String == "TA_App_Image_png") ||
-                        (ta_String == "TA_App_Image_jpg"))
+                else if((name == "TA_Id_Shared_Secret") ||
+                        (name == "TA_Card_Prop_Credential") ||
+                        (name == "TA_Card_Prop_Image_ico") ||
+                        (name == "TA_Card_Prop_Image_png") ||
+                        (name == "TA_Card_Prop_Image_jpg") ||
+                        (name == "TA_App_Image_ico") ||
+                        (name == "TA_App_Image_png") ||
+                        (name == "TA_App_Image_jpg"))
 				{
                     // Secrets, credentials and images are opaque bytes, so Base64 keeps them
                     // intact where UTF-8 decoding could alter them.
-                    op_Ref_Res = Convert.ToBase64String(ta_Property.m_TA_PropData);
+                    result = Convert.ToBase64String(ta_Property.m_TA_PropData);
                 }
 				else
 				{
@@ -418,8 +408,7 @@ namespace TrueAPIAdapter
 
 					foreach(Byte data in bytes)
 					{
-						sbyte s = (sbyte)data;
-						if(s == 0)
+						if(data == 0)
 						{
 							// The text ends at the first zero byte, whatever follows it. For
 							// example, "abc", a zero and "xy" decode as "abc".
@@ -428,11 +417,11 @@ namespace TrueAPIAdapter
 						strLen++;
 					}
 
-					op_Ref_Res = encoding.GetString(ta_Property.m_TA_PropData, 0, (int)strLen);
+					result = encoding.GetString(ta_Property.m_TA_PropData, 0, (int)strLen);
 				}
 			}
 
-			return op_Ref_Res;
+			return result;
 		}
 
 		public byte[] m_TA_PropData;
@@ -453,14 +442,14 @@ namespace TrueAPIAdapter
 		
 		public static implicit operator UInt32(TA_Handle handle)
 		{
-			UInt32 op_Ref_Res = 0;
+			UInt32 result = 0;
 			// A null handle converts to 0 instead of throwing.
 			if(handle != null)
 			{
-				op_Ref_Res = handle.m_TA_Handle;
+				result = handle.m_TA_Handle;
 			}
 
-			return op_Ref_Res;
+			return result;
 		}
 
 		public UInt32 RawHandle
@@ -483,7 +472,7 @@ namespace TrueAPIAdapter
 		/// The native object is released only on an explicit Dispose. No release happens on the
 		/// false path.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			if(disposing)
 			{
@@ -505,7 +494,7 @@ namespace TrueAPIAdapter
 		{
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			if(disposing)
 			{
@@ -526,7 +515,7 @@ namespace TrueAPIAdapter
 		{
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			if(disposing)
 			{
@@ -547,7 +536,7 @@ namespace TrueAPIAdapter
 		{
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			if(disposing)
 			{
@@ -576,7 +565,7 @@ namespace TrueAPIAdapter
 		{
 		}
 
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		protected virtual void Dispose(bool disposing)
 		{
 			if(disposing)
 			{
@@ -613,7 +602,7 @@ namespace TrueAPIAdapter
 			this.TA_Free();
 		}
 
-    	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+    	protected virtual void Dispose(bool disposing)
     	{
 			if(disposing)
 			{
