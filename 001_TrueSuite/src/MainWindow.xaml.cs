@@ -326,7 +326,7 @@ namespace TrueSuite
         {
             // The value is stored before any early return, so the flags stay current even in
             // FirstEnrollment or PreLaunch.
-            Enrollment._firstTime = status;
+            Enrollment._reloadEnrolledFingers = status;
             _sensorConnected = status;
             _trueAPI.LoadMacros();
 
@@ -762,12 +762,12 @@ namespace TrueSuite
             bool result = e.Item is ShortcutItem;
             if (result)
             {
-                string topLevelDomain = String.Empty;
+                string registeredDomain = String.Empty;
                 if (!string.IsNullOrEmpty((e.Item as ShortcutItem).LoginUriString))
                 {
                     // The domain is looked up only for shortcuts that have a login URL. Without
                     // one it stays empty and only the title can match.
-                    topLevelDomain = _MainWindow.TrueAPI.GetTopLevelDomain((e.Item as ShortcutItem).LoginUriString);
+                    registeredDomain = _MainWindow.TrueAPI.GetRegisteredDomain((e.Item as ShortcutItem).LoginUriString);
                 }
 
                 if ((_SearchBoxMode == TextBoxMode.SearchMode) && (!string.IsNullOrEmpty(_SearchBoxText)))
@@ -776,7 +776,7 @@ namespace TrueSuite
                     // only for web-type kinds, while a title match counts for any kind.
                     if (TrueAPI.OTPType == 0)
                     {
-                        if (string.IsNullOrEmpty(topLevelDomain))
+                        if (string.IsNullOrEmpty(registeredDomain))
                         {
                             result = ((e.Item as ShortcutItem).Title.ToLower().Contains(_SearchBoxText.ToLower())
                && ((e.Item as ShortcutItem).Kind != ShortcutKind.VeriSignVIP));
@@ -784,7 +784,7 @@ namespace TrueSuite
                         else
                         {
                             result = (((e.Item as ShortcutItem).Title.ToLower().Contains(_SearchBoxText.ToLower())) ||
-                                (topLevelDomain.ToLower().Contains(_SearchBoxText.ToLower()) && (e.Item as ShortcutItem).Kind != ShortcutKind.Action
+                                (registeredDomain.ToLower().Contains(_SearchBoxText.ToLower()) && (e.Item as ShortcutItem).Kind != ShortcutKind.Action
                                 && (e.Item as ShortcutItem).Kind != ShortcutKind.Folder && (e.Item as ShortcutItem).Kind != ShortcutKind.Application))
                                 && ((e.Item as ShortcutItem).Kind != ShortcutKind.VeriSignVIP);
                         }
@@ -800,7 +800,7 @@ namespace TrueSuite
                         // on title and domain as below.
                         if (payPal.Contains(_SearchBoxText.ToLower()) || eBay.Contains(_SearchBoxText.ToLower()))
                         {
-                            if (string.IsNullOrEmpty(topLevelDomain))
+                            if (string.IsNullOrEmpty(registeredDomain))
                             {
                                 result = ((e.Item as ShortcutItem).Title.ToLower().Contains(_SearchBoxText.ToLower())
                                     && ((e.Item as ShortcutItem).Kind != ShortcutKind.VeriSignVIP)
@@ -810,14 +810,14 @@ namespace TrueSuite
                             {
                                 result = (((e.Item as ShortcutItem).Title.ToLower().Contains(_SearchBoxText.ToLower())
                                     ) ||
-                                    (topLevelDomain.ToLower().Contains(_SearchBoxText.ToLower()) && (e.Item as ShortcutItem).Kind != ShortcutKind.Action
+                                    (registeredDomain.ToLower().Contains(_SearchBoxText.ToLower()) && (e.Item as ShortcutItem).Kind != ShortcutKind.Action
                                     && (e.Item as ShortcutItem).Kind != ShortcutKind.Folder && (e.Item as ShortcutItem).Kind != ShortcutKind.Application))
                                     && ((e.Item as ShortcutItem).Kind != ShortcutKind.VeriSignVIP);
                             }
                         }
                         else
                         {
-                            if (string.IsNullOrEmpty(topLevelDomain))
+                            if (string.IsNullOrEmpty(registeredDomain))
                             {
                                 result = ((e.Item as ShortcutItem).Title.ToLower().Contains(_SearchBoxText.ToLower())
                                     );
@@ -826,7 +826,7 @@ namespace TrueSuite
                             {
                                 result = (((e.Item as ShortcutItem).Title.ToLower().Contains(_SearchBoxText.ToLower())
                                     ) ||
-                                    (topLevelDomain.ToLower().Contains(_SearchBoxText.ToLower()) && (e.Item as ShortcutItem).Kind != ShortcutKind.Action
+                                    (registeredDomain.ToLower().Contains(_SearchBoxText.ToLower()) && (e.Item as ShortcutItem).Kind != ShortcutKind.Action
                                     && (e.Item as ShortcutItem).Kind != ShortcutKind.Folder
                                     && (e.Item as ShortcutItem).Kind != ShortcutKind.Application));
                             }

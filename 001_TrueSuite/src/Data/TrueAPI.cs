@@ -88,7 +88,7 @@ namespace TrueSuite
             {
                 return -1;
             }
-            return (int)(Int64)_context.TA_GetProperty(TA_API_Context_Property.TA_API_Authenticated);
+            return (int)_context.TA_GetProperty(TA_API_Context_Property.TA_API_Authenticated);
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace TrueSuite
         /// "https://mail.google.com/x" and "bbc.co.uk" for "http://www.bbc.co.uk"; empty when the
         /// address has no host.
         /// </summary>
-        public string GetTopLevelDomain(string uri)
+        public string GetRegisteredDomain(string uri)
         {
             Uri parsed;
             if (!Uri.TryCreate(uri, UriKind.Absolute, out parsed) || string.IsNullOrEmpty(parsed.Host))
@@ -358,7 +358,7 @@ namespace TrueSuite
         /// </summary>
         private string SiteKey(string uri)
         {
-            string domain = GetTopLevelDomain(uri);
+            string domain = GetRegisteredDomain(uri);
             return (string.IsNullOrEmpty(domain) ? uri ?? string.Empty : domain).ToLowerInvariant();
         }
 

@@ -63,55 +63,55 @@ namespace TrueSuite.Properties {
         
         public bool FastUserSwitch {
             get{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref Settings);
-                return Settings.m_Setting.m_TouchControl.bIsFusEnabled;
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref setting);
+                return setting.m_Setting.m_TouchControl.bIsFusEnabled;
             }
             set{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                Settings.m_Setting.m_TouchControl.bIsFusEnabled = value;
-                Settings.m_Setting.m_TouchControl.bIsQLEnabled = this.QuickLaunch;
-                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref Settings);
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                setting.m_Setting.m_TouchControl.bIsFusEnabled = value;
+                setting.m_Setting.m_TouchControl.bIsQLEnabled = this.QuickLaunch;
+                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref setting);
             }
         }
         public bool QuickLaunch {
             get{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref Settings);
-                return Settings.m_Setting.m_TouchControl.bIsQLEnabled;
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref setting);
+                return setting.m_Setting.m_TouchControl.bIsQLEnabled;
             }
             set{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                Settings.m_Setting.m_TouchControl.bIsQLEnabled = value;
-                Settings.m_Setting.m_TouchControl.bIsFusEnabled = this.FastUserSwitch;
-                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref Settings);
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                setting.m_Setting.m_TouchControl.bIsQLEnabled = value;
+                setting.m_Setting.m_TouchControl.bIsFusEnabled = this.FastUserSwitch;
+                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_TOUCHCONTROL, ref setting);
             }
         }
         public bool LED {
             get{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref Settings);
-                return Settings.m_Setting.m_AppControl.bIsLEDEnabled;
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref setting);
+                return setting.m_Setting.m_AppControl.bIsLEDEnabled;
             }
             set{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                Settings.m_Setting.m_AppControl.bIsLEDEnabled = value;
-                Settings.m_Setting.m_AppControl.bIsWLOEnabled = this.WebsiteLogon;
-                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref Settings);
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                setting.m_Setting.m_AppControl.bIsLEDEnabled = value;
+                setting.m_Setting.m_AppControl.bIsWLOEnabled = this.WebsiteLogon;
+                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref setting);
             }
         }
         
         public bool WebsiteLogon {
             get{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref Settings);
-                return Settings.m_Setting.m_AppControl.bIsWLOEnabled;
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                TrueSuite.Util.BioLayConvert.GetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref setting);
+                return setting.m_Setting.m_AppControl.bIsWLOEnabled;
             }
             set{
-                TrueSuite.Util.BioLayConvert.TS_SETTING Settings = new TrueSuite.Util.BioLayConvert.TS_SETTING();
-                Settings.m_Setting.m_AppControl.bIsWLOEnabled = value;
-                Settings.m_Setting.m_AppControl.bIsLEDEnabled = this.LED;
-                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref Settings);
+                TrueSuite.Util.BioLayConvert.TS_SETTING setting = new TrueSuite.Util.BioLayConvert.TS_SETTING();
+                setting.m_Setting.m_AppControl.bIsWLOEnabled = value;
+                setting.m_Setting.m_AppControl.bIsLEDEnabled = this.LED;
+                TrueSuite.Util.BioLayConvert.SetSetting(TrueSuite.Util.BioLayConvert.TS_SETTING_TYPE.TS_APPCONTROL, ref setting);
             }
         }
         public static Settings Default {

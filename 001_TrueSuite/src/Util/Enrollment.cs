@@ -44,14 +44,14 @@ namespace TrueSuite.Util
         private static int _goodSwipeCount = 0;
         private static int _currentPercent = 0;
         private static string _swipeStatusMessage;
-        public static bool _firstTime = true;
-        private static bool DialogResult = false;
+        public static bool _reloadEnrolledFingers = true;
+        private static bool _passwordAccepted = false;
         private static string pwdValue = string.Empty;
         /// <summary>
         /// Cached result of GetEnrollment, read by IsFingerEnrolled. Its 10 entries match the
         /// capacity passed as enrollmentCount.
         /// </summary>
-        static BioLayConvert.teTM_FINGER_INDEX[] m_FingerIndex = new BioLayConvert.teTM_FINGER_INDEX[10];
+        static BioLayConvert.teTM_FINGER_INDEX[] _enrolledFingers = new BioLayConvert.teTM_FINGER_INDEX[10];
 
         public static event EnrollmentStarted OnEnrollmentStarted
         {
@@ -82,7 +82,7 @@ namespace TrueSuite.Util
         /// when the Windows account has an empty one. pwdValue is set only if the dialog is
         /// accepted.
         /// </summary>
-        private static void DelegatePasswordUI()
+        private static void ShowPasswordDialog()
         {
             TrueSuite.Dialogs.Password pwd = new TrueSuite.Dialogs.Password();
             if(IsEmptyWindowsPassword())
@@ -100,7 +100,7 @@ namespace TrueSuite.Util
                 pwdValue = pwd.PasswordValue;
             }
 
-            DialogResult = pwd.DialogResult.Value;
+            _passwordAccepted = pwd.DialogResult.Value;
 
         }
         /// <summary>
@@ -153,7 +153,7 @@ namespace TrueSuite.Util
             int result = BioLayConvert.DeleteEnrollment((BioLayConvert.teTM_FINGER_INDEX)finger);
             // The next IsFingerEnrolled reads the list again, so the deleted finger is not found
             // in the cache.
-            _firstTime = true;
+            _reloadEnrolledFingers = true;
             if (result != 0)
             {
                 ret = false;
@@ -178,21 +178,21 @@ namespace TrueSuite.Util
             int enrollmentCount = 10;
 
             // GetEnrollment is called only on the first query after startup or after DoEnrolment
-            // resets _firstTime. Later calls read the cached m_FingerIndex.
-            if (_firstTime)
+            // resets _reloadEnrolledFingers. Later calls read the cached _enrolledFingers.
+            if (_reloadEnrolledFingers)
             {
                 //Array for the enrolled finger count
                 // Cleared first: the entries past the enrolled fingers need not be written, and a
                 // deleted finger must not stay in them.
-                Array.Clear(m_FingerIndex, 0, m_FingerIndex.Length);
-                int bioGetEnrollmentStatus = BioLayConvert.GetEnrollment(ref enrollmentCount, m_FingerIndex);
-                _firstTime = false;
+                Array.Clear(_enrolledFingers, 0, _enrolledFingers.Length);
+                int bioGetEnrollmentStatus = BioLayConvert.GetEnrollment(ref enrollmentCount, _enrolledFingers);
+                _reloadEnrolledFingers = false;
 
                 LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, string.Format("GetEnrollment() function returned {0}", bioGetEnrollmentStatus));
 
             }
 
-            foreach (var enrolledFinger in m_FingerIndex)
+            foreach (var enrolledFinger in _enrolledFingers)
             {
                 // Compares by numeric value because FingerType and the native index are different
                 // enums.
@@ -211,8 +211,8 @@ namespace TrueSuite.Util
             // count goes in as the array capacity (10) and comes back as the number of enrolled
             // fingers. The returned status is not checked.
             int count = 10;
-            BioLayConvert.teTM_FINGER_INDEX[] bytes = new BioLayConvert.teTM_FINGER_INDEX[10];
-            int enrollment = BioLayConvert.GetEnrollment(ref count, bytes);
+            BioLayConvert.teTM_FINGER_INDEX[] fingers = new BioLayConvert.teTM_FINGER_INDEX[10];
+            BioLayConvert.GetEnrollment(ref count, fingers);
 
             return count;
         }
@@ -226,7 +226,7 @@ namespace TrueSuite.Util
             {
                 // Resets the cache so the next IsFingerEnrolled call reads the enrollment list
                 // again after this enrollment.
-                _firstTime = true;
+                _reloadEnrolledFingers = true;
                 _goodSwipeCount = 0;
                 _swipeStatusMessage = TrueSuite.Properties.Resources.txtSlideTheSelectedFinger;
                 // If the chosen finger already has a post-enrollment shortcut, quick launch is
@@ -327,7 +327,7 @@ namespace TrueSuite.Util
             LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, string.Format("ConversationCallback (uiMessage,wParam,lParam) {0} {1} {2}", uiMessage, wParam, lParam));
             switch (uiMessage)
             {
-                case 16:  //Feature callback for extraction result
+                case (uint)BioLayConvert.PM_MESSAGE.PM_MESSAGE_FEATURE:  //Feature callback for extraction result
                     uint featureQualityCode = wParam.ToUInt32();
                     switch (featureQualityCode)
                     {
@@ -366,7 +366,7 @@ namespace TrueSuite.Util
                             break;
                     }
                     break;
-                case 32: // Progress callback
+                case (uint)BioLayConvert.PM_MESSAGE.PM_MESSAGE_PROGRESS: // Progress callback
                     uint phase = wParam.ToUInt32();
                     switch (phase)
                     {
@@ -388,10 +388,10 @@ namespace TrueSuite.Util
                             break;
                         case 6:
                             pwdValue = string.Empty;
-                            // Invoke blocks until the dialog closes, so DialogResult and pwdValue
+                            // Invoke blocks until the dialog closes, so _passwordAccepted and pwdValue
                             // are set before they are read below.
-                            Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new PasswordUI(DelegatePasswordUI));
-                            if(!DialogResult)
+                            Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new PasswordUI(ShowPasswordDialog));
+                            if(!_passwordAccepted)
                                 return 259;
 
                             // Copies exactly pwdValue.Length characters into the buffer at lParam.
@@ -399,11 +399,11 @@ namespace TrueSuite.Util
                             // prompt.
                             Marshal.Copy(pwdValue.ToCharArray(), 0, lParam, pwdValue.Length);
                             pwdValue = string.Empty;
-                            DialogResult = false;
+                            _passwordAccepted = false;
                             return 0;
                     }
                     break;
-                case 48: // Start callback
+                case (uint)BioLayConvert.PM_MESSAGE.PM_MESSAGE_STATUS: // Start callback
                     switch (wParam.ToUInt32())
                     {
                         case 1:
@@ -414,7 +414,7 @@ namespace TrueSuite.Util
                             break;
                         case 2: // End callback
                             // The list read while the finger was enrolling lacks it; read it again.
-                            _firstTime = true;
+                            _reloadEnrolledFingers = true;
                             if (_enrollmentCompleted != null)
                             {
                                 // wParam 2 always reports Success. wParam 4 carries a failure code
@@ -511,7 +511,7 @@ namespace TrueSuite.Util
                     ret = true;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, "-CheckIsSensorConnected");
