@@ -148,16 +148,16 @@ namespace TrueSuite
                 using Microsoft.Win32.RegistryKey regkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\RenviNia\TrueSuite");
                 if (regkey != null)
                 {
-                    string tmp = Convert.ToString(regkey.GetValue("TBA_HOME"));
+                    string tbaHome = Convert.ToString(regkey.GetValue("TBA_HOME"));
                     // TBA_HOME is joined to the file name with no separator added, so the stored
                     // path must end with a backslash.
-                    if (tmp != null && "" != tmp)
+                    if (tbaHome != null && "" != tbaHome)
                     {
                         LogFile.LogLine(LogFile.LogLevel.LogLevel_Trace, @"Software\RenviNia\TrueSuite\TBA_HOME found");
-                        string cmdLine = tmp + "CheckUpdate.exe";
-                        if (System.IO.File.Exists(cmdLine))
+                        string checkUpdatePath = tbaHome + "CheckUpdate.exe";
+                        if (System.IO.File.Exists(checkUpdatePath))
                         {
-                            ProcessStartInfo processInfo = new ProcessStartInfo(cmdLine);
+                            ProcessStartInfo processInfo = new ProcessStartInfo(checkUpdatePath);
 
                             processInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
@@ -173,7 +173,7 @@ namespace TrueSuite
                         }
                         else
                         {
-                            LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, cmdLine + "not exist");
+                            LogFile.LogLine(LogFile.LogLevel.LogLevel_Error, checkUpdatePath + "not exist");
                         }
                     }
                     regkey.Close();
@@ -368,7 +368,7 @@ namespace TrueSuite
             {
                 // Subscribers are called through the dispatcher queue, not inline, so they run
                 // after this update has finished.
-                Dispatcher.CurrentDispatcher.BeginInvoke((UpdatedUIControl)OnUpdatedUIControl, status);
+                Dispatcher.CurrentDispatcher.BeginInvoke(OnUpdatedUIControl, status);
             }
         }
         private void ShortcutItem_OnItemDeleted(ShortcutItem item)
@@ -516,8 +516,7 @@ namespace TrueSuite
 
                     if (!Properties.Settings.Default.Registered)
                     {
-                        TrueSuite.Dialogs.UserRegistration NewForm = new TrueSuite.Dialogs.UserRegistration();
-                        NewForm.ShowDialog();
+                        new TrueSuite.Dialogs.UserRegistration().ShowDialog();
 
                         _DetailViewer.SetLabelVisibility();
                     }
@@ -540,8 +539,7 @@ namespace TrueSuite
 
                     if (!Properties.Settings.Default.Registered)
                     {
-                        TrueSuite.Dialogs.UserRegistration NewForm = new TrueSuite.Dialogs.UserRegistration();
-                        NewForm.ShowDialog();
+                        new TrueSuite.Dialogs.UserRegistration().ShowDialog();
 
                         _DetailViewer.SetLabelVisibility();
                     }
@@ -610,7 +608,7 @@ namespace TrueSuite
                 {
 
                     List<UIElement> elements = new List<UIElement>();
-                    List<string> tmpList = new List<string>();
+                    List<string> printedUris = new List<string>();
                     bool atleastOne = false;
 
                     // Items are removed by UriString, so each web login is printed only once even
@@ -622,10 +620,10 @@ namespace TrueSuite
                             && (shortcutItem.Kind != ShortcutKind.Action)
                             && (shortcutItem.Kind != ShortcutKind.Folder)
                             && shortcutItem.HasIdentityCard
-                            && !tmpList.Contains(shortcutItem.UriString)
+                            && !printedUris.Contains(shortcutItem.UriString)
                             )
                         {
-                            tmpList.Add(shortcutItem.UriString);
+                            printedUris.Add(shortcutItem.UriString);
                             elements.Add(shortcutItem.GetPrintElement());
                             atleastOne = true;
                         }
@@ -772,9 +770,9 @@ namespace TrueSuite
 
                 if ((_SearchBoxMode == TextBoxMode.SearchMode) && (!string.IsNullOrEmpty(_SearchBoxText)))
                 {
-                    // With OTPType 0, VeriSignVIP items are always hidden. A domain match counts
+                    // With OTP_TYPE_NONE, VeriSignVIP items are always hidden. A domain match counts
                     // only for web-type kinds, while a title match counts for any kind.
-                    if (TrueAPI.OTPType == 0)
+                    if (TrueAPI.OTPType == TrueAPI.OTP_TYPE.OTP_TYPE_NONE)
                     {
                         if (string.IsNullOrEmpty(registeredDomain))
                         {
@@ -836,7 +834,7 @@ namespace TrueSuite
                 else if (ShortcutKindFilter == null)
                 {
 
-                    if (TrueAPI.OTPType == 0)
+                    if (TrueAPI.OTPType == TrueAPI.OTP_TYPE.OTP_TYPE_NONE)
                     {
                         result = ((e.Item as ShortcutItem).Kind != ShortcutKind.Application
                             && (e.Item as ShortcutItem).Kind != ShortcutKind.Folder
@@ -1085,8 +1083,7 @@ namespace TrueSuite
         {
             if (!Properties.Settings.Default.Registered)
             {
-                TrueSuite.Dialogs.UserRegistration NewForm = new TrueSuite.Dialogs.UserRegistration();
-                NewForm.ShowDialog();
+                new TrueSuite.Dialogs.UserRegistration().ShowDialog();
                 _DetailViewer.SetLabelVisibility();
             }
 
@@ -1160,9 +1157,9 @@ namespace TrueSuite
             this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new UpdateViewDelegate(UpdateView), ViewState.Enrollment);
         }
 
-        private void Enrollment_OnEnrollmentCompleted(Enrollment.EnrollReslt success)
+        private void Enrollment_OnEnrollmentCompleted(Enrollment.EnrollReslt result)
 		{
-			this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new EnrollmentComplete(DoEnrollmentComplete), success);
+			this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new EnrollmentComplete(DoEnrollmentComplete), result);
         }
 
         private void UpdateView(ViewState view)
@@ -1497,13 +1494,13 @@ namespace TrueSuite
                             // so the Opacity set straight after it is what the control keeps.
                             // Without that assignment the control would snap back to its old
                             // opacity of 0.25.
-                            DoubleAnimation animation = new DoubleAnimation(hideOpacity, 1, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
-                            window._QuickLaunch.BeginAnimation(OpacityProperty, animation, HandoffBehavior.Compose);
+                            DoubleAnimation quickLaunchFade = new DoubleAnimation(hideOpacity, 1, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
+                            window._QuickLaunch.BeginAnimation(OpacityProperty, quickLaunchFade, HandoffBehavior.Compose);
                             window._QuickLaunch.Opacity = 1;
                             window._QuickLaunch.IsHitTestVisible = true;
                             window._QuickLaunch.IsEnabled = true;
-                            DoubleAnimation animation2 = new DoubleAnimation(hideOpacity, 1, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
-                            window._MenuBar.BeginAnimation(OpacityProperty, animation2, HandoffBehavior.Compose);
+                            DoubleAnimation menuBarFade = new DoubleAnimation(hideOpacity, 1, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
+                            window._MenuBar.BeginAnimation(OpacityProperty, menuBarFade, HandoffBehavior.Compose);
                             window._MenuBar.Opacity = 1;
                             window._MenuBar.IsHitTestVisible = true;
                             window._MenuBar.IsEnabled = true;
@@ -1516,13 +1513,13 @@ namespace TrueSuite
                             // Enrollment is the reverse of Launch. It fades from 1 to 0.25 and
                             // also turns off hit testing and IsEnabled, so nothing can be launched
                             // during a finger scan.
-                            DoubleAnimation animation = new DoubleAnimation(1, hideOpacity, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
-                            window._QuickLaunch.BeginAnimation(OpacityProperty, animation, HandoffBehavior.Compose);
+                            DoubleAnimation quickLaunchFade = new DoubleAnimation(1, hideOpacity, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
+                            window._QuickLaunch.BeginAnimation(OpacityProperty, quickLaunchFade, HandoffBehavior.Compose);
                             window._QuickLaunch.Opacity = hideOpacity;
                             window._QuickLaunch.IsHitTestVisible = false;
                             window._QuickLaunch.IsEnabled = false;
-                            DoubleAnimation animation2 = new DoubleAnimation(1, hideOpacity, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
-                            window._MenuBar.BeginAnimation(OpacityProperty, animation2, HandoffBehavior.Compose);
+                            DoubleAnimation menuBarFade = new DoubleAnimation(1, hideOpacity, TimeSpan.FromSeconds(0.3), FillBehavior.Stop);
+                            window._MenuBar.BeginAnimation(OpacityProperty, menuBarFade, HandoffBehavior.Compose);
                             window._MenuBar.Opacity = hideOpacity;
                             window._MenuBar.IsHitTestVisible = false;
                             window._MenuBar.IsEnabled = false;
@@ -1535,7 +1532,7 @@ namespace TrueSuite
                 {
                     //If the updating PreferenceOnEvent.Configure.Hide is running at same time, the deadlock may be generated as the PreferenceOnEvent.Configure.Hide is also calling ChangeView window. It will stuck here to let PreferenceOnEvent.Configure.Hide hold. PreferenceOnEvent.Configure.Hide will wait until OnViewStateChanged() return. Then deadlock will be generated.
                     //For solving the deadlock, using asynchronous delegate. 
-                    Dispatcher.CurrentDispatcher.BeginInvoke((ViewStateChanged)OnViewStateChanged, e.NewValue, e.OldValue);
+                    Dispatcher.CurrentDispatcher.BeginInvoke(OnViewStateChanged, e.NewValue, e.OldValue);
                 }
             }
         }

@@ -631,7 +631,7 @@ namespace TrueSuite.Controls
                 {
                     try
                     {
-                        ImageSource src = new BitmapImage(new Uri(openFileDialog.FileName));
+                        BitmapSource src = new BitmapImage(new Uri(openFileDialog.FileName));
                         // The picked picture is re-encoded to the avatar file. The encoder follows
                         // the extension, and an unknown extension is saved as JPEG.
                         string fileExt = Path.GetExtension(openFileDialog.FileName).ToLower();
@@ -663,8 +663,7 @@ namespace TrueSuite.Controls
                                 encoder = new JpegBitmapEncoder();
                                 break;
                         }
-                        BitmapSource saveThis = (BitmapSource)src;
-                        encoder.Frames.Add(BitmapFrame.Create(saveThis));
+                        encoder.Frames.Add(BitmapFrame.Create(src));
                         // Opened only once the picture has decoded, so a picture that fails
                         // leaves the avatar file as it was; closed on failure as well.
                         using FileStream stream = new FileStream(_MainWindow.TrueAPI.AvatarImageFileName, FileMode.Create, FileAccess.Write);
@@ -744,8 +743,7 @@ namespace TrueSuite.Controls
         private void _EditDetails_Click(object sender, RoutedEventArgs e)
         {
             // ShowDialog blocks, so the labels refresh only after the dialog closes.
-            Dialogs.UserRegistration ur = new Dialogs.UserRegistration();
-            ur.ShowDialog();
+            new Dialogs.UserRegistration().ShowDialog();
             SetLabelVisibility();
         }
 

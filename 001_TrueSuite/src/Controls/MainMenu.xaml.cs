@@ -132,7 +132,7 @@ namespace TrueSuite.Controls
 
         private void Updates_Click(object sender, RoutedEventArgs e)
         {
-            // False is passed through as given; its meaning belongs to CheckSoftwareUpdate.
+            // Not the scheduled check: CheckUpdate.exe starts without the "Scheduled" argument.
             _MainWindow.CheckSoftwareUpdate(false);
         }
 
@@ -232,16 +232,16 @@ namespace TrueSuite.Controls
                         // rather than opened.
                         if (File.Exists(strHelpFilePath))
                         {
-                            RegistryKey htmlAsuserChoiceKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.html\\UserChoice");
-                            if (htmlAsuserChoiceKey == null)
+                            RegistryKey userChoiceKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.html\\UserChoice");
+                            if (userChoiceKey == null)
                             {
-                                htmlAsuserChoiceKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.html\\UserChoice");
+                                userChoiceKey = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\FileExts\\.html\\UserChoice");
                             }
-                            if (htmlAsuserChoiceKey != null)
+                            if (userChoiceKey != null)
                             {
                                 // A Progid is written only when none exists, so an existing user
                                 // choice is never overwritten.
-                                if (htmlAsuserChoiceKey.GetValue("Progid") == null)
+                                if (userChoiceKey.GetValue("Progid") == null)
                                 {
                                     // The key was opened read-only, so it is opened writable
                                     // only here, where a value is written.
@@ -250,7 +250,7 @@ namespace TrueSuite.Controls
                                         writableKey.SetValue("Progid", "IE.AssocFile.HTM");
                                     }
                                 }
-                                htmlAsuserChoiceKey.Close();
+                                userChoiceKey.Close();
                                 // Opens the file through the shell, so the .html association
                                 // decides which program shows it.
                                 Process.Start(new ProcessStartInfo(strHelpFilePath) { UseShellExecute = true });

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using TrueSuite.Data;
 using TrueSuite.Util;
 using TrueSuite.Util.DragDrop;
@@ -134,12 +133,6 @@ namespace TrueSuite.Controls
             var launcher = d as QuickLaunchControl;
             if (launcher != null)
             {
-                const double oldOpacity = 0;
-                const double newOpacity = 1;
-
-                var animation = new DoubleAnimation(oldOpacity, newOpacity, TimeSpan.FromSeconds(0.3),
-                    FillBehavior.Stop);
-
                 ViewState currentView = (ViewState)e.NewValue;
 
                 HelperFunctions.Control_AnimateFade(launcher._GridGrid,
@@ -156,7 +149,7 @@ namespace TrueSuite.Controls
 
                 // Grid view scrolls to the bottom of the extent and dock view back to the top,
                 // matching the SizeChanged handler.
-                if ((ViewState)e.NewValue == ViewState.Grid)
+                if (currentView == ViewState.Grid)
                     launcher._AnimatedScrollViewer.AnimateScroll(
                                                 launcher._AnimatedScrollViewer.HorizontalOffset,
                                                 launcher._AnimatedScrollViewer.ExtentHeight
@@ -206,16 +199,16 @@ namespace TrueSuite.Controls
                 var item = _FilterCombo.SelectedItem as ComboBoxItem;
                 OnFilterChanged(item.Tag as ShortcutKind?);
 
-                var currentItem = item.Tag as ShortcutKind?;
+                var selectedKind = item.Tag as ShortcutKind?;
                 // The Application category turns the add button into an executable picker; Action
                 // and Folder have no add path, so the button is hidden.
-                if (currentItem == ShortcutKind.Application && currentItem != null)
+                if (selectedKind == ShortcutKind.Application && selectedKind != null)
                 {
                     _AddItems.ToolTip = TrueSuite.Properties.Resources.txtPlusApplicationToolTip;
                     _AddItems.Visibility = Visibility.Visible;
                 }
 
-                else if (currentItem == ShortcutKind.Action || currentItem == ShortcutKind.Folder)
+                else if (selectedKind == ShortcutKind.Action || selectedKind == ShortcutKind.Folder)
                     _AddItems.Visibility = Visibility.Collapsed;
                 else
                 {
@@ -234,26 +227,25 @@ namespace TrueSuite.Controls
             item.Content = txt;
             _FilterCombo.Items.Add(item);
             _FilterCombo.SelectedIndex = 0;
-            var array = Enum.GetValues(typeof(ShortcutKind));
-            foreach (var a in array)
+            foreach (var kind in Enum.GetValues(typeof(ShortcutKind)))
             {
                 
                 // The VIP category is left out when no OTP type is available.
-                if (a.Equals(ShortcutKind.VeriSignVIP) && TrueAPI.OTPType == 0)
+                if (kind.Equals(ShortcutKind.VeriSignVIP) && TrueAPI.OTPType == TrueAPI.OTP_TYPE.OTP_TYPE_NONE)
                     continue;
 
                 // Labels come from resources keyed "EnumCategory" plus the enum name; a missing
                 // entry falls back to the enum name.
-                txt = TrueSuite.Properties.Resources.ResourceManager.GetString("EnumCategory" + a);
+                txt = TrueSuite.Properties.Resources.ResourceManager.GetString("EnumCategory" + kind);
 
                 item = new ComboBoxItem();
                 if (string.IsNullOrEmpty(txt))
-                    item.Content = a.ToString();
+                    item.Content = kind.ToString();
                 else
                     item.Content = txt;
                 // The Tag holds the boxed ShortcutKind that filter handlers read back with "as
                 // ShortcutKind?".
-                item.Tag = a;
+                item.Tag = kind;
                 _FilterCombo.Items.Add(item);
             }
         }
@@ -335,8 +327,8 @@ namespace TrueSuite.Controls
             // Anything but the Application filter, including "All", opens the website dialog.
             if (filterTag != ShortcutKind.Application || filterTag == null)
             {
-                var about = new AddWebsite();
-                var result = about.ShowDialog();
+                var addWebsiteDialog = new AddWebsite();
+                var result = addWebsiteDialog.ShowDialog();
                 // Every closed dialog counts, since ShowDialog returns null only if it never ran,
                 // so a cancel still refreshes the list.
                 if (result != null)
@@ -374,18 +366,18 @@ namespace TrueSuite.Controls
                         return;
 
                     String name = Path.GetFileNameWithoutExtension(dialog.FileName);
-                    ShortcutItem item2 = new ShortcutItem();
-                    item2.Title = name;
-                    item2.Uri = new Uri(path);
-                    item2.Kind = ShortcutKind.Application;
-                    item2.MacroFinger |= _MainWindow.TrueAPI.MacroFinger(item2.UriString);
-                    item2.ThumbnailPath = (Path.GetFileName(path));
-                    item2.ThumbnailFileName = path;
+                    ShortcutItem newItem = new ShortcutItem();
+                    newItem.Title = name;
+                    newItem.Uri = new Uri(path);
+                    newItem.Kind = ShortcutKind.Application;
+                    newItem.MacroFinger |= _MainWindow.TrueAPI.MacroFinger(newItem.UriString);
+                    newItem.ThumbnailPath = (Path.GetFileName(path));
+                    newItem.ThumbnailFileName = path;
                     // A new GUID gives each added application its own identity even when the same
                     // executable is added twice.
-                    item2.UniqueID = Guid.NewGuid().ToString();
-                    _MainWindow.TrueAPI.AddShortcut(item2);
-                    _MainWindow.QuickLaunchList.Add(item2);
+                    newItem.UniqueID = Guid.NewGuid().ToString();
+                    _MainWindow.TrueAPI.AddShortcut(newItem);
+                    _MainWindow.QuickLaunchList.Add(newItem);
                     _MainWindow.UpdateQuickLaunchList();
 
                     _QuickLaunchGrid.ReSortListView();

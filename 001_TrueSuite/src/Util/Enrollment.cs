@@ -30,7 +30,7 @@ namespace TrueSuite.Util
 
         public delegate void EnrollmentStarted();
         public delegate void EnrollmentProgress(int percent, string status);
-        public delegate void EnrollmentCompleted(EnrollReslt success);
+        public delegate void EnrollmentCompleted(EnrollReslt result);
         public delegate void ShortcutListChanged();
         private delegate void PasswordUI();
 

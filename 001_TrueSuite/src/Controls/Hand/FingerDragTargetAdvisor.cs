@@ -22,12 +22,11 @@ namespace TrueSuite.Controls.Hand
         {
             // A payload without this format yields null here, and the StringReader below then
             // throws, so callers rely on the drag source always supplying the string.
-            var att = obj.GetData(this.SupportedFormat) as string;
+            var xml = obj.GetData(this.SupportedFormat) as string;
             var xmlSerializer = new XmlSerializer(typeof(ShortcutItem));
             // The result is a fresh deserialized copy, not the instance held by any finger list;
             // removal code maps it back through GetActualShortcutItem.
-            var item = xmlSerializer.Deserialize(new System.IO.StringReader(att)) as ShortcutItem;
-            return item;
+            return xmlSerializer.Deserialize(new System.IO.StringReader(xml)) as ShortcutItem;
         }
 
         public override void OnDropCompleted(IDataObject obj, Point dropPoint)
@@ -218,12 +217,11 @@ namespace TrueSuite.Controls.Hand
             {
                 // The thumbnail comes from the stored item, because the deserialized copy may not
                 // carry a loaded image.
-                var ag = FingerControl.GetActualShortcutItem(item);
+                var actual = FingerControl.GetActualShortcutItem(item);
                 var image = new System.Windows.Controls.Image();
                 // Cloned so the drag ghost's source is separate from the one shown in the list; a
                 // shortcut without a loaded thumbnail (e.g. a website added by hand) drags none.
-                System.Windows.Media.ImageSource clone = ag.Thumbnail == null ? null : ag.Thumbnail.Clone();
-                image.Source = clone;
+                image.Source = actual.Thumbnail == null ? null : actual.Thumbnail.Clone();
                 image.Height = 30;
                 image.Width = 30;
                 image.Opacity = 0.5;

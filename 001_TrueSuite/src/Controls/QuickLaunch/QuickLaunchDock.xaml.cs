@@ -99,16 +99,16 @@ namespace TrueSuite.Controls.QuickLaunch
             // Each step moves by one button width plus 6, the 3-unit left and right margin from
             // the item template. A 64-wide button moves the strip 70 units per click.
             // firstVisibleIndex is only an estimate kept alongside the offset.
-            ScrollViewer _ScrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
-            _ScrollViewer.ScrollToHorizontalOffset(_ScrollViewer.HorizontalOffset - _ImageButtonSize.Width - 6);
+            ScrollViewer scrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
+            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset - _ImageButtonSize.Width - 6);
             if (firstVisibleIndex > 0)
                 firstVisibleIndex--;
         }
 
         private void _ScrollRightButton_Click(object sender, RoutedEventArgs e)
         {
-            ScrollViewer _ScrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
-            _ScrollViewer.ScrollToHorizontalOffset(_ScrollViewer.HorizontalOffset + _ImageButtonSize.Width + 6);
+            ScrollViewer scrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
+            scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + _ImageButtonSize.Width + 6);
             // Stops at Count - visibleNum, so the index never passes the first item of the last
             // full page. With 20 items and visibleNum 12, it stays at 8 or less. With 12 or fewer
             // items it never moves.
@@ -118,15 +118,15 @@ namespace TrueSuite.Controls.QuickLaunch
 
         private void Grid_MouseWheel(Object sender, MouseWheelEventArgs e)
         {
-            ScrollViewer _ScrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
+            ScrollViewer scrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
             // Runs one line scroll per started 80 units of wheel delta. A standard notch of 120
             // gives two lines, and a delta of 0 gives none. A positive delta scrolls right.
             for (int i = 0; i < Math.Abs(e.Delta); i += 80)
             {
                 if (e.Delta > 0)
-                    _ScrollViewer.LineRight();
+                    scrollViewer.LineRight();
                 else
-                    _ScrollViewer.LineLeft();
+                    scrollViewer.LineLeft();
             }
         }
 
@@ -157,8 +157,8 @@ namespace TrueSuite.Controls.QuickLaunch
                 {
 
 #region OTP Whitelist 
-                    // Read OTP Whitelist only when mode != 0
-                    if (TrueAPI.OTPType != 0)
+                    // Read OTP Whitelist only when an OTP type is set
+                    if (TrueAPI.OTPType != TrueAPI.OTP_TYPE.OTP_TYPE_NONE)
                     {
                         // Check to see if OTP Whitelist has already loaded once.
                         if (firstTime == true)
@@ -195,9 +195,9 @@ namespace TrueSuite.Controls.QuickLaunch
                         if (OnEditItemDialogClosed != null)
                             OnEditItemDialogClosed();
 
-                        ScrollViewer _ScrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
+                        ScrollViewer scrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
                         // this is to check whether the modifying icon is beyond the scroll viewer
-                        if (_ScrollViewer.HorizontalOffset > 0)
+                        if (scrollViewer.HorizontalOffset > 0)
                         {
                             // Below the last-page limit, the offset is rebuilt as the button's
                             // width plus its 6-unit margin times the index, as the page buttons
@@ -205,11 +205,11 @@ namespace TrueSuite.Controls.QuickLaunch
                             if (firstVisibleIndex < _ItemsControl.Items.Count - visibleNum)
                             {
                                 // we need to scroll to position that is beyond the scroll viewer
-                                _ScrollViewer.ScrollToHorizontalOffset((button.ActualWidth + 6) * firstVisibleIndex);
+                                scrollViewer.ScrollToHorizontalOffset((button.ActualWidth + 6) * firstVisibleIndex);
                             }
                             else
                             {
-                                _ScrollViewer.ScrollToRightEnd();
+                                scrollViewer.ScrollToRightEnd();
                             }
                         }
                     }
@@ -324,23 +324,23 @@ namespace TrueSuite.Controls.QuickLaunch
         /// </summary>
         private void _ZoomPanel_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            ScrollViewer _ScrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
+            ScrollViewer scrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
 
             // this is to check whether the scroll viewer is being reset to origin
-            if (_ScrollViewer.HorizontalOffset > 0)
+            if (scrollViewer.HorizontalOffset > 0)
             {
                 AnimatedZoomPanel panel = (AnimatedZoomPanel)sender;
-                foreach (FrameworkElement e1 in panel.Children)
+                foreach (FrameworkElement child in panel.Children)
                 {
                     if (firstVisibleIndex < _ItemsControl.Items.Count - visibleNum)
                     {
                         // we need to scroll to position that is beyond the scroll viewer
-                        _ScrollViewer.ScrollToHorizontalOffset(e1.ActualWidth * firstVisibleIndex);
+                        scrollViewer.ScrollToHorizontalOffset(child.ActualWidth * firstVisibleIndex);
                         break;
                     }
                     else
                     {
-                        _ScrollViewer.ScrollToRightEnd();
+                        scrollViewer.ScrollToRightEnd();
                         break;
                     }
                 }
@@ -352,23 +352,23 @@ namespace TrueSuite.Controls.QuickLaunch
             Image image = sender as Image;
             if (image != null && image.DataContext is ShortcutItem)
             {
-                ScrollViewer _ScrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
+                ScrollViewer scrollViewer = (ScrollViewer)_ItemsControl.Template.FindName("_ScrollViewer", _ItemsControl);
                 // The Image sits directly inside the Button content, so its Parent is the button
                 // from the item template.
                 Button button = image.Parent as Button;
                 if (button != null)
                 {
                     // this is to check whether the scroll viewer is being reset to origin
-                    if (_ScrollViewer.HorizontalOffset > 0)
+                    if (scrollViewer.HorizontalOffset > 0)
                     {
                         if (firstVisibleIndex < _ItemsControl.Items.Count - visibleNum)
                         {
                             // we need to scroll back to the first visible item
-                            _ScrollViewer.ScrollToHorizontalOffset((button.ActualWidth + 6) * firstVisibleIndex);
+                            scrollViewer.ScrollToHorizontalOffset((button.ActualWidth + 6) * firstVisibleIndex);
                         }
                         else
                         {
-                            _ScrollViewer.ScrollToRightEnd();
+                            scrollViewer.ScrollToRightEnd();
                         }
                     }
                 }
@@ -387,7 +387,7 @@ namespace TrueSuite.Controls.QuickLaunch
                     item.Kind != ShortcutKind.Application &&
                     item.Kind != ShortcutKind.Folder &&
                     item.HasIdentityCard != true &&
-                    TrueAPI.OTPType != 0)
+                    TrueAPI.OTPType != TrueAPI.OTP_TYPE.OTP_TYPE_NONE)
                 {
                     
                     // Check to see if OTP Whitelist has already loaded once.
@@ -479,7 +479,7 @@ namespace TrueSuite.Controls.QuickLaunch
                     }
                     // The icon type is stored as a string in Tag, presumably so styles can pick it
                     // up. It is set for every shortcut kind, not only for downloaded icons.
-                    button.Tag = (button.DataContext as ShortcutItem).IconType.ToString();
+                    button.Tag = item.IconType.ToString();
                 }
             }
             catch

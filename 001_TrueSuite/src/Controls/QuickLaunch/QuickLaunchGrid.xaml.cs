@@ -73,15 +73,15 @@ namespace TrueSuite.Controls.QuickLaunch
         {
             if (_ListView.ItemContainerGenerator.Status == System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
             {
-                var listBoxItem = (ListViewItem)_ListView.ItemContainerGenerator.ContainerFromItem(_ListView.SelectedItem);
-                if (listBoxItem != null)
+                var row = (ListViewItem)_ListView.ItemContainerGenerator.ContainerFromItem(_ListView.SelectedItem);
+                if (row != null)
                 {
-                    var presenter = FindVisualChild<GridViewRowPresenter>(listBoxItem);
+                    var presenter = FindVisualChild<GridViewRowPresenter>(row);
 
                     // Child 3 is the Password cell (icon, name, username, password); moving that
                     // column means changing this index.
-                    var listviewItem = VisualTreeHelper.GetChild(presenter, 3);
-                    var textBox = FindVisualChild<TextBox>(listviewItem);
+                    var passwordCell = VisualTreeHelper.GetChild(presenter, 3);
+                    var textBox = FindVisualChild<TextBox>(passwordCell);
                     if (textBox != null)
                     {
                         // Only the selected row holds a TextBox, and only while ShowPassword is
@@ -165,13 +165,13 @@ namespace TrueSuite.Controls.QuickLaunch
             {
                 QuickLaunchGrid quickLaunchGrid = d as QuickLaunchGrid;
                 
-                var listBoxItem = (ListViewItem)quickLaunchGrid._ListView.ItemContainerGenerator.ContainerFromItem(quickLaunchGrid._ListView.SelectedItem);
-                if (listBoxItem != null)
+                var row = (ListViewItem)quickLaunchGrid._ListView.ItemContainerGenerator.ContainerFromItem(quickLaunchGrid._ListView.SelectedItem);
+                if (row != null)
                 {
-                    var presenter = FindVisualChild<GridViewRowPresenter>(listBoxItem);
+                    var presenter = FindVisualChild<GridViewRowPresenter>(row);
 
-                    var listviewItem = VisualTreeHelper.GetChild(presenter, 3);
-                    var textBox = FindVisualChild<TextBox>(listviewItem);
+                    var passwordCell = VisualTreeHelper.GetChild(presenter, 3);
+                    var textBox = FindVisualChild<TextBox>(passwordCell);
                     if (textBox != null && !string.IsNullOrEmpty(textBox.Text))
                     {
                         ShortcutItem item = quickLaunchGrid._ListView.SelectedItem as ShortcutItem;
@@ -239,10 +239,10 @@ namespace TrueSuite.Controls.QuickLaunch
                 string currentTitle = string.Empty;
                 // Takes the last existing sort key. With none, currentTitle stays empty and the
                 // first click sorts ascending.
-                foreach (SortDescription descend in (sender as ListView).Items.SortDescriptions)
+                foreach (SortDescription sortDescription in (sender as ListView).Items.SortDescriptions)
                 {
-                    currentTitle = descend.PropertyName;
-                    sortDirection = descend.Direction;
+                    currentTitle = sortDescription.PropertyName;
+                    sortDirection = sortDescription.Direction;
                 }
 
                 // These are property paths for SortDescription and match the bindings in the XAML.
@@ -403,18 +403,18 @@ namespace TrueSuite.Controls.QuickLaunch
 
             if (processKey == true)
             {
-                var listBoxItem = (ListViewItem)_ListView.ItemContainerGenerator.ContainerFromItem(_ListView.SelectedItem);
-                if (listBoxItem != null)
+                var row = (ListViewItem)_ListView.ItemContainerGenerator.ContainerFromItem(_ListView.SelectedItem);
+                if (row != null)
                 {
                     // Any exception while finding the cell or its button leaves focus where it
                     // was.
                     try
                     {
-                        var presenter = FindVisualChild<GridViewRowPresenter>(listBoxItem);
-                        var listboxItem = VisualTreeHelper.GetChild(presenter, (int)focusedColumnIndex);
-                        if (listboxItem != null)
+                        var presenter = FindVisualChild<GridViewRowPresenter>(row);
+                        var buttonCell = VisualTreeHelper.GetChild(presenter, (int)focusedColumnIndex);
+                        if (buttonCell != null)
                         {
-                            var button = FindVisualChild<Button>(listboxItem);
+                            var button = FindVisualChild<Button>(buttonCell);
 
                             if (button != null)
                             {
@@ -428,7 +428,7 @@ namespace TrueSuite.Controls.QuickLaunch
         }
 
         /// <summary>
-        /// Mouse_Enter Event for making STRATIFY_OTP_MESSAGE Visible on OTP_Image 
+        /// Mouse_Enter Event for making the OTP message visible on an OTP site's icon
         /// </summary>
         /// <param name="sender">sender Image Control</param>
         /// <param name="e">e</param>
@@ -458,7 +458,7 @@ namespace TrueSuite.Controls.QuickLaunch
         }
 
         /// <summary>
-        /// Mouse_MouseLeave Event for making STRATIFY_OTP_MESSAGE Hide on OTP_Image 
+        /// Mouse_MouseLeave Event for hiding the OTP message again
         /// </summary>
         /// <param name="sender">sender Image Control</param>
         /// <param name="e">e</param>
@@ -562,7 +562,7 @@ namespace TrueSuite.Controls.QuickLaunch
         }
 
         /// <summary>
-        /// HideButton_Loaded Event Hnadling
+        /// HideOrDelete_Loaded Event Handling
         /// </summary>
         /// <param name="sender">sender control</param>
         /// <param name="e">e</param>
